@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LostInBardo
+{
+    /// <summary>
+    /// Marker component with no behaviour.
+    /// </summary>
+    public class DebugObject : MonoBehaviour
+    {
+    }
+}

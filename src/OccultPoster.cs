@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace LostInBardo {
+	public class OccultPoster : MonoBehaviour {
+		[SerializeField] Image _image;
+		[SerializeField] Sprite _alternativeSprite;
+
+		public Image Image {get {return _image;}}
+
+		void Awake ()
+		{
+			// The material is built once, from the sprite assigned at Awake.
+			_image.material = OccultPyramid.CreateOccultMaterial (_image.sprite, _alternativeSprite);
+		}
+	}
+}
