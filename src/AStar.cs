@@ -57,8 +57,8 @@ internal static class AStar {
 					if (!openSet.Contains (link))
 					{
 						openSet.Add (link);
-						openSet.UpdateItem (link);
 					}
+					openSet.UpdateItem (link);
 				}
 			}
 		}

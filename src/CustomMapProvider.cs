@@ -32,6 +32,6 @@ public class CustomMapProvider : MonoBehaviour {
 
 		PolyMap customMap = new PolyMap (navArea, holes.ToArray ());
 
-		PolyNav2D.current.SetCustomMap (customMap);
+		PolyNav2D.PolyNav2D.current.SetCustomMap (customMap);
 	}
 }

@@ -38,6 +38,7 @@ namespace LostInBardo
 		[Flags]
 		public enum Options
 		{
+			None = 0, Default = None, NoAudio = NoFadeAudio,
 			NoFadeScreen	 = 1,
 			NoFadeAudio		= 2,
 			ForceStartState = 4

@@ -24,6 +24,9 @@ namespace LostInBardo
         [SerializeField]
         private GameObject _confirmation;
 
+        [SerializeField]
+        private string _url = "http://203.0.113.10:3000/newfeedback";
+
         /// <summary>
         /// Empty text sends nothing.
         /// </summary>
@@ -125,7 +128,7 @@ namespace LostInBardo
             form.AddField("os", System.Environment.OSVersion.ToString());
             form.AddField("build", build.ToString());
 
-            WWW www = new WWW("http://203.0.113.10:3000/newfeedback", form);
+            WWW www = new WWW(_url, form);
             // The confirmation shows once the request finishes, whether or not it succeeded.
             yield return www;
 

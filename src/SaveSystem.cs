@@ -84,7 +84,7 @@ namespace LostInBardo {
 			PlayerPrefs.SetString(NewGameStartKey, _newGameDate.ToString(CultureInfo.InvariantCulture));
 		}
 
-		public void Save(bool writeSaveFile, string saveName = null, Action callback = null) {
+		public void Save(bool writeSaveFile = false, string saveName = null, Action callback = null) {
 			saveName = saveName ?? AutosaveKey;
 
 			if (!_saveList.ContainsKey(saveName)) {

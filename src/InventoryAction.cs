@@ -1,0 +1,9 @@
+namespace LostInBardo
+{
+    public enum InventoryAction
+    {
+        Show,
+        Hide,
+        Clear
+    }
+}

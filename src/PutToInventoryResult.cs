@@ -1,0 +1,9 @@
+namespace LostInBardo
+{
+    public enum PutToInventoryResult
+    {
+        Success,
+        ItemMax,
+        InventoryFull
+    }
+}

@@ -1,0 +1,60 @@
+// Stand-in for the ProCamera2D camera package: the extensions the scripts read, and Utils.
+using UnityEngine;
+
+namespace Com.LuisPedroFonseca.ProCamera2D
+{
+	/// <summary>
+	/// A camera trigger; its area is the bounds of the Collider on the same object.
+	/// </summary>
+	public class ProCamera2DTriggerInfluence : BasePC2D
+	{
+		/// <summary>
+		/// Whether the point lies inside the trigger's area in x and y.
+		/// </summary>
+		public bool IsInsideTrigger(Vector2 point)
+		{
+			var bounds = GetComponent<Collider>().bounds;
+			return point.x >= bounds.min.x && point.x <= bounds.max.x && point.y >= bounds.min.y && point.y <= bounds.max.y;
+		}
+	}
+
+	/// <summary>
+	/// Marks the layers whose BoxColliders bound the camera (read by ProCamera2DDefaultPosition).
+	/// </summary>
+	public class ProCamera2DGeometryBoundaries : BasePC2D
+	{
+		public LayerMask BoundariesLayerMask;
+	}
+
+	/// <summary>
+	/// Parallax root of the camera. No layers are drawn here; only the root position is kept.
+	/// </summary>
+	public class ProCamera2DParallax : BasePC2D
+	{
+		private Vector2 _rootPosition;
+
+		/// <summary>
+		/// Moves the root with the camera when it is shifted at once, so the layers do not jump.
+		/// </summary>
+		public void ShiftRootPosition(Vector2 shift)
+		{
+			_rootPosition += shift;
+		}
+	}
+
+	public static class Utils
+	{
+		/// <summary>
+		/// Maps value from fromMin..fromMax to toMin..toMax, clamped. An empty from-range gives
+		/// toMax, e.g. a fade part of no duration is at its end at once.
+		/// </summary>
+		public static float RemapClamp(float value, float fromMin, float fromMax, float toMin, float toMax)
+		{
+			if (fromMin == fromMax)
+			{
+				return toMax;
+			}
+			return Mathf.Lerp(toMin, toMax, (value - fromMin) / (fromMax - fromMin));
+		}
+	}
+}
