@@ -22,6 +22,9 @@ public static class Program
         }
         Scenes.Register();
         SceneManager.LoadScene(0);
+        // The first frame: GameEntryPoint hides the player and the inventory and starts loading the level.
+        UnityHost.Frame();
+        PrintStatus();
         UnityHost.Seconds(1);
         PrintStatus();
 
@@ -83,13 +86,15 @@ public static class Program
             _lastPhrase = bubble.Text;
         }
         var player = PlayerController.Instance.transform.position;
+        var shown = PlayerController.Instance.player.activeSelf ? "" : " hidden";
+        var inventoryShown = GameObject.FindWithTag("Inventory").GetComponent<CanvasGroup>().alpha > 0 ? "" : "(hidden) ";
         var hand = InterfaceManager.Instance.CurrentlyDragged;
         var inventory = InventoryData.Instance.GetInventoryContents().Where(cell => cell.Item != null)
             .Select(cell => cell.ItemId + " x" + cell.Count);
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
-            "[scene {0}] player ({1:0.0}, {2:0.0}) | hand: {3} | inventory: {4} | phrase: {5}",
+            "[scene {0}] player ({1:0.0}, {2:0.0}){6} | hand: {3} | inventory: {7}{4} | phrase: {5}",
             SceneManager.GetActiveScene().name, player.x, player.y,
             hand != null ? hand.Item_Id + " x" + InterfaceManager.Instance.CurrentlyDraggedCount : "-",
-            string.Join(", ", inventory), _lastPhrase));
+            string.Join(", ", inventory), _lastPhrase, shown, inventoryShown));
     }
 }

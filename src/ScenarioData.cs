@@ -90,7 +90,6 @@ namespace LostInBardo
                 action.StopAction();
             }
 
-            _onFinish = null;
             End();
         }
 
@@ -183,62 +182,6 @@ namespace LostInBardo
             if (_blockInteraction)
             {
                 InterfaceManager.Instance.RemoveEventInProgress(InteractionBlocker);
-            }
-        }
-    }
-
-    /// <summary>
-    /// Drives the running scenarios each frame. Made on demand on a hidden object that survives
-    /// scene loads.
-    /// </summary>
-    public class ScenarioRunner : MonoBehaviour
-    {
-        private static ScenarioRunner _instance;
-
-        private readonly List<ScenarioData> _scenarios = new List<ScenarioData>();
-
-        public static ScenarioRunner Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    var runner = new GameObject("ScenarioRunner");
-                    DontDestroyOnLoad(runner);
-                    _instance = runner.AddComponent<ScenarioRunner>();
-                }
-
-                return _instance;
-            }
-        }
-
-        public IEnumerable<ScenarioData> Scenarios
-        {
-            get { return _scenarios.ToArray(); }
-        }
-
-        public void Add(ScenarioData scenario)
-        {
-            _scenarios.Add(scenario);
-        }
-
-        public void Remove(ScenarioData scenario)
-        {
-            _scenarios.Remove(scenario);
-        }
-
-        /// <summary>
-        /// Scaled time, so scenarios pause with the game. A scenario that ended during this loop
-        /// is passed over.
-        /// </summary>
-        private void Update()
-        {
-            foreach (var scenario in _scenarios.ToArray())
-            {
-                if (scenario.InProgress)
-                {
-                    scenario.Tick(Time.deltaTime);
-                }
             }
         }
     }

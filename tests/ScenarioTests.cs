@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using LostInBardo;
 using PolyNav2D;
@@ -39,6 +40,27 @@ namespace GameTests
         {
             UnityHost.RegisterScene("Test", build);
             SceneManager.LoadScene("Test");
+        }
+
+        /// <summary>
+        /// An object made inactive, so that its scripts wake once fields are set, as from a scene file.
+        /// </summary>
+        internal static GameObject Inactive(string name, float x = 0f, float y = 0f)
+        {
+            var go = new GameObject(name);
+            go.transform.position = new Vector3(x, y, 0f);
+            go.SetActive(false);
+            return go;
+        }
+
+        internal static ItemInteractive Item(string id, float x = 0f, float y = 0f)
+        {
+            var go = Inactive(id, x, y);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+            var item = go.AddComponent<ItemInteractive>();
+            item.Item_Id = id;
+            go.SetActive(true);
+            return item;
         }
 
         internal static StateItemVariables Variables(params string[] names)
@@ -186,6 +208,215 @@ namespace GameTests
             UnityHost.Frame(0.5f);
             AssertNear(new Vector3(0.4f, 0f, 0f), GameObject.Find("Actor").transform.position);
             Assert.True(scenario.InProgress);
+        }
+
+        [Fact]
+        public void KuritoGivenWheatPlaysItsScenarioAndThenPlantsTheEgg()
+        {
+            TestGame.Start();
+            var wheat = Item("Wheat", 0f, -20f);
+            var locator = new GameObject("EggLocator");
+            locator.transform.position = new Vector3(3f, -7f, 0f);
+            var eggPrefab = UnityHost.CreatePrefab("KuritoEgg");
+            eggPrefab.AddComponent<BoxCollider2D>();
+
+            var go = Inactive("Kurito", 3f, -8f);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+            var animator = go.AddComponent<Animator>();
+            go.AddComponent<BoxWithStrings>();
+            var kurito = go.AddComponent<KuritoNPC>();
+            var walk = Step<ShiftEvent>("Kurito", 0f, 1f);
+            UnityHost.Set(walk, "_shift", new Vector2(0f, 1f));
+            UnityHost.Set(kurito, "Wheat", wheat);
+            UnityHost.Set(kurito, "ScenarioPlaceWheat", Scenario(walk));
+            UnityHost.Set(kurito, "EggPrefab", eggPrefab);
+            UnityHost.Set(kurito, "EggLocator", locator.transform);
+            go.SetActive(true);
+
+            InterfaceManager.Instance.AddItemInHand(wheat);
+            UnityHost.Click(new Vector2(3f, -8f));
+
+            Assert.Null(InterfaceManager.Instance.CurrentlyDragged);
+            Assert.True(InterfaceManager.Instance.EventInProgress);
+            Assert.Equal(0, locator.transform.childCount);
+            Assert.True(kurito.WaitingForWheats);
+
+            UnityHost.Seconds(1f);
+            AssertNear(new Vector3(3f, -7f, 0f), go.transform.position);
+            Assert.Equal(1, locator.transform.childCount);
+            Assert.False(kurito.WaitingForWheats);
+            Assert.True(animator.GetBool("EggPlanted"));
+            Assert.False(InterfaceManager.Instance.EventInProgress);
+            Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Name == "kurito_egg");
+        }
+
+        [Fact]
+        public void BoilerCooksTheFirstRecipeThatCanCookAndTheHandleEmptiesIt()
+        {
+            TestGame.Start();
+            var carrot = Item("Carrot", 0f, -20f);
+            var potato = Item("Potato", 2f, -20f);
+            var bowl = Item("Bowl", 4f, -20f);
+            var stewBowl = Item("StewBowl", 6f, -20f);
+            var soupBowl = Item("SoupBowl", 8f, -20f);
+            new GameObject("BoilerFire").SetActive(false);
+
+            var stew = ScriptableObject.CreateInstance<StandardReceipt>();
+            stew.Ingridients = new List<ItemInteractive> { carrot, potato };
+            stew.DescriptionString = "Stew";
+            stew._actions.Add(bowl, new ItemInteractiveAction { GetIt = stewBowl, SayIt = "" });
+            var mash = ScriptableObject.CreateInstance<IngredientsSameReceipt>();
+            mash.Type = ReceiptTypes.IngredientsSame;
+            mash.Count = 2;
+            mash.DescriptionString = "Mash";
+            var soup = ScriptableObject.CreateInstance<IngredientsCountReceipt>();
+            soup.Type = ReceiptTypes.IngredientsCount;
+            soup.CountFrom = 1;
+            soup.DescriptionString = "Soup";
+            soup._actions.Add(bowl, new ItemInteractiveAction { GetIt = soupBowl, SayIt = "" });
+
+            var go = Inactive("Boiler", 0f, -15f);
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<Rigidbody2D>();
+            Strings(go, "CantTakeIt", "CantTakeIt");
+            var boiler = go.AddComponent<Boiler>();
+            boiler.Water = Part("Water", go).gameObject;
+            boiler.Smoke = Part("Smoke", go).gameObject;
+            boiler.WaterBubbles = Part("WaterBubbles", go).gameObject;
+            boiler.Bubble_fx_1 = Part("Bubble1", go).gameObject;
+            boiler.Bubble_fx_2 = Part("Bubble2", go).gameObject;
+            boiler.Bubble_fx_3 = Part("Bubble3", go).gameObject;
+            boiler.FireBig = Part("FireBig", go);
+            boiler.Fire_Sparkles = Part("FireSparkles", go);
+            UnityHost.Set(boiler, "WaterSparkles", Part("WaterSparkles", go).gameObject);
+            UnityHost.Set(boiler, "_waterAnimator", go.AddComponent<Animator>());
+            UnityHost.Set(boiler, "_soupContainers", new[] { bowl });
+            var lightFire = Step<ToggleObjectAction>("BoilerFire", 0.5f);
+            UnityHost.Set(boiler, "FirstIngridientScenario", Scenario(lightFire));
+            boiler._compatibleItems = new List<ItemInteractive> { carrot, potato };
+            // List order decides: the stew and mash come before the soup that takes any count.
+            boiler.AddReceipt(stew);
+            boiler.AddReceipt(mash);
+            boiler.AddReceipt(soup);
+            go.SetActive(true);
+
+            var handleObject = Inactive("BoilerHandle", 2f, -15f);
+            handleObject.AddComponent<BoxCollider2D>();
+            Strings(handleObject, "ClearBoiler", "ClearBoiler");
+            var handle = handleObject.AddComponent<BoilerHandle>();
+            UnityHost.Set(handle, "_boiler", boiler);
+            handleObject.SetActive(true);
+
+            // The first ingredient plays its scenario first and goes in when it is over.
+            boiler.Interact(carrot);
+            Assert.False(GameObject.Find("BoilerFire"));
+            Assert.Null(boiler.ItemDescriptionOverrideTag);
+            UnityHost.Seconds(0.5f);
+            Assert.True(GameObject.Find("BoilerFire"));
+            Assert.Equal("Soup", boiler.ItemDescriptionOverrideTag);
+
+            boiler.Interact(potato);
+            Assert.Equal("Stew", boiler.ItemDescriptionOverrideTag);
+            InterfaceManager.Instance.AddItemInHand(bowl);
+            boiler.Interact(bowl);
+            Assert.Equal(stewBowl, InterfaceManager.Instance.CurrentlyDragged);
+
+            handle.Interact(null);
+            Assert.Null(boiler.ItemDescriptionOverrideTag);
+            boiler.Interact(potato);
+            boiler.Interact(potato);
+            // Two of the same make the mash, which never counts as cooked.
+            Assert.Equal("SomethingNotReady", boiler.ItemDescriptionOverrideTag);
+            InterfaceManager.Instance.AddItemInHand(bowl);
+            boiler.Interact(bowl);
+            Assert.Equal(bowl, InterfaceManager.Instance.CurrentlyDragged);
+        }
+
+        [Fact]
+        public void SwingPlaysTheEntryWithTheHighestThresholdPassed()
+        {
+            var swing = Swing(false, 5f, 10f, 20f);
+
+            Cross(swing, 12f);
+            Assert.False(GameObject.Find("Played0"));
+            Assert.True(GameObject.Find("Played1"));
+            Assert.False(GameObject.Find("Played2"));
+            Assert.True(swing.IsTriggered);
+        }
+
+        [Fact]
+        public void SequentialSwingPlaysTheEntriesInOrderAfterSettling()
+        {
+            var swing = Swing(true, 5f, 5f, 5f);
+
+            Cross(swing, 8f);
+            Assert.True(GameObject.Find("Played0"));
+            Assert.False(GameObject.Find("Played1"));
+            // Still swinging hard: nothing new until the swing settles.
+            Cross(swing, 8f);
+            Assert.False(GameObject.Find("Played1"));
+            Cross(swing, 1f);
+            Cross(swing, 8f);
+            Assert.True(GameObject.Find("Played1"));
+            Assert.False(GameObject.Find("Played2"));
+        }
+
+        /// <summary>
+        /// A swing with one entry per threshold; entry i switches on the object "Played" + i.
+        /// </summary>
+        private static PlayScenarioOnSwing Swing(bool sequential, params float[] thresholds)
+        {
+            UnityHost.Reset();
+            PlayScenarioOnSwing swing = null;
+            LoadScene(() =>
+            {
+                new GameObject("Interface").AddComponent<InterfaceManager>();
+                var go = new GameObject("Lamp");
+                swing = go.AddComponent<PlayScenarioOnSwing>();
+                UnityHost.Set(swing, "_upperJoint", go.AddComponent<HingeJoint2D>());
+                UnityHost.Set(swing, "_playSequentially", sequential);
+                UnityHost.Set(swing, "_settleThreshold", 2f);
+                var entries = new List<PlayScenarioOnSwing.ScenarioOnShakeEntry>();
+                for (int i = 0; i < thresholds.Length; i++)
+                {
+                    new GameObject("Played" + i).SetActive(false);
+                    entries.Add(new PlayScenarioOnSwing.ScenarioOnShakeEntry
+                    {
+                        Scenario = Scenario(Step<ToggleObjectAction>("Played" + i, 0f)),
+                        VelocityThreshold = thresholds[i]
+                    });
+                }
+                UnityHost.Set(swing, "_entries", entries);
+            });
+            UnityHost.Frame();
+            return swing;
+        }
+
+        /// <summary>
+        /// The pendulum passes the centre at this speed.
+        /// </summary>
+        private static void Cross(PlayScenarioOnSwing swing, float speed)
+        {
+            var joint = swing.GetComponent<HingeJoint2D>();
+            UnityHost.Set(joint, "_jointAngle", joint.jointAngle >= 0f ? -10f : 10f);
+            UnityHost.Set(joint, "_jointSpeed", speed);
+            UnityHost.Frame();
+        }
+
+        private static ParticleSystem Part(string name, GameObject parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            go.AddComponent<SpriteRenderer>();
+            return go.AddComponent<ParticleSystem>();
+        }
+
+        private static BoxWithStrings Strings(GameObject go, string box, string keys)
+        {
+            var strings = go.AddComponent<BoxWithStrings>();
+            UnityHost.Set(strings, "_boxIds", new List<string> { box, "SomethingNotReady" });
+            UnityHost.Set(strings, "_keys", new List<string> { keys, "SomethingNotReady" });
+            return strings;
         }
     }
 }
