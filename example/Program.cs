@@ -90,7 +90,8 @@ public static class Program
         var inventoryShown = GameObject.FindWithTag("Inventory").GetComponent<CanvasGroup>().alpha > 0 ? "" : "(hidden) ";
         var hand = InterfaceManager.Instance.CurrentlyDragged;
         var inventory = InventoryData.Instance.GetInventoryContents().Where(cell => cell.Item != null)
-            .Select(cell => cell.ItemId + " x" + cell.Count);
+            .Select(cell => string.Format(CultureInfo.InvariantCulture, "{0} x{1} at ({2:0.0}, {3:0.0})",
+                cell.ItemId, cell.Count, cell.transform.position.x, cell.transform.position.y));
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "[scene {0}] player ({1:0.0}, {2:0.0}){6} | hand: {3} | inventory: {7}{4} | phrase: {5}",
             SceneManager.GetActiveScene().name, player.x, player.y,

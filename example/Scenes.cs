@@ -66,11 +66,14 @@ public static class Scenes
         return Add<BoxWithStrings>(go, "_boxIds", boxes, "_keys", keys);
     }
 
-    private static ItemInteractive Item(GameObject go, string id, params string[] boxesAndKeys)
+    /// <summary>
+    /// A takeable item that says "OnTaken" when taken and its "_Examine" line when examined.
+    /// </summary>
+    private static ItemInteractive Item(GameObject go, string id)
     {
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
-        Strings(go, boxesAndKeys);
+        Strings(go, "OnTaken", "OnTaken", BaseItem.DefaultExamineStringBox, id + "_Examine");
         var item = go.AddComponent<ItemInteractive>();
         item.Item_Id = id;
         item.Item_Interactive_Take = true;
@@ -86,7 +89,7 @@ public static class Scenes
         var bread = Item(UnityHost.CreatePrefab("Bread"), "Bread");
         var knife = Item(UnityHost.CreatePrefab("Knife"), "Knife");
         var egg = Item(UnityHost.CreatePrefab("Egg"), "Egg");
-        var sandwich = Item(UnityHost.CreatePrefab("Sandwich"), "Sandwich", "OnTaken", "OnTaken");
+        var sandwich = Item(UnityHost.CreatePrefab("Sandwich"), "Sandwich");
         sandwich.Parents.Mother = bread;
         sandwich.Parents.Father = knife;
         return new List<ItemInteractive> { bread, knife, egg, sandwich };
@@ -278,7 +281,7 @@ public static class Scenes
         loadingDoor.Item_Interactive_Enter = true;
         UnityHost.Set(loadingDoor, "_doorNameOpenId", "Door_Open");
         UnityHost.Set(loadingDoor, "_doorNameCloseId", "Door_Closed");
-        Item(Obj("Egg", null, -8, 8), "Egg", "OnTaken", "OnTaken", "SaySomethingAboutItem", "Egg_Examine");
+        Item(Obj("Egg", null, -8, 8), "Egg");
     }
 
     private static void BuildKitchen()
@@ -289,7 +292,7 @@ public static class Scenes
         var item = Add<BaseItem>(door);
         item.Item_Id = "HallDoor";
         item.Item_Interactive_Enter = true;
-        Item(Obj("Bread", null, 8, -8), "Bread", "OnTaken", "OnTaken", "SaySomethingAboutItem", "Bread_Examine");
-        Item(Obj("Knife", null, 8, 8), "Knife", "OnTaken", "OnTaken", "SaySomethingAboutItem", "Knife_Examine");
+        Item(Obj("Bread", null, 8, -8), "Bread");
+        Item(Obj("Knife", null, 8, 8), "Knife");
     }
 }
