@@ -154,6 +154,16 @@ namespace GameTests
             Assert.Equal("Bread", Cell(3).ItemId);
             Assert.Equal("Salt", InterfaceManager.Instance.CurrentlyDragged.Item_Id);
             Assert.True(InterfaceManager.Instance.wasDragged);
+
+            // Salt onto the egg: a reaction with only a scenario plays that scenario.
+            var shown = ScenarioTests.Inactive("Shown");
+            var reaction = ScenarioTests.Scenario(ScenarioTests.Step<ToggleObjectAction>("Shown", 0f));
+            UnityHost.Get<List<CantCombineReactionData>>(egg, "_cantCombineReactions").Add(
+                new CantCombineReactionData { Target = Prototype("Salt"), ScenarioToPlay = reaction });
+            UnityHost.Seconds(1);
+            ClickCell(2);
+            Assert.True(shown.activeSelf);
+            Assert.Equal("Salt", InterfaceManager.Instance.CurrentlyDragged.Item_Id);
         }
 
         [Fact]

@@ -28,6 +28,11 @@ namespace LostInBardo.Extensions
                         return true;
                     }
 
+                    if (scenario != null)
+                    {
+                        return true;
+                    }
+
                     if (string.IsNullOrEmpty(cantCombineReactionData.BoxIdToSay))
                     {
                         Debug.LogError($"[ItemCombination] No strings or scenarios defined for combination of items '{item.name}'(main) and '{itemToCombineWith.name}'!", item);
