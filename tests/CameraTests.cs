@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Com.LuisPedroFonseca.ProCamera2D;
 using LostInBardo;
 using UnityEngine;
@@ -9,7 +10,7 @@ using Xunit;
 namespace GameTests
 {
     /// <summary>
-    /// The ProCamera2D stand-in through the game's ProCamera2DDefaultPosition and FadeInOut.
+    /// The ProCamera2D stand-in through the game's CameraTargetControl, ProCamera2DDefaultPosition and FadeInOut.
     /// </summary>
     public class CameraTests
     {
@@ -53,21 +54,27 @@ namespace GameTests
         }
 
         [Fact]
-        public void CameraFollowsItsTargets()
+        public void CameraTargetControlReplacesAndRestoresTheTargets()
         {
-            var proCamera = LoadCameraScene(new Vector2(4f, 2f), 1f, cameraObject => { });
-            var other = new GameObject("Other");
-            other.transform.position = new Vector3(8f, -2f, 0f);
-            proCamera.AddCameraTarget(other.transform, 3f, 1f);
+            var proCamera = LoadCameraScene(new Vector2(4f, 2f), 1f, cameraObject =>
+            {
+                new GameObject("Other").transform.position = new Vector3(8f, -2f, 0f);
+            });
+            var replace = ScenarioTests.Step<CameraTargetControl>("Camera", 0f, 0f);
+            UnityHost.Set(replace, "_action", CameraTargetControl.Action.Replace);
+            UnityHost.Set(replace, "_save", true);
+            UnityHost.Set(replace, "_targets", new List<CameraTargetControl.Target>
+            {
+                new CameraTargetControl.Target { Actor = new WeakGameObject { Name = "Other" }, Influence = Vector2.one }
+            });
+            var restore = ScenarioTests.Step<CameraTargetControl>("Camera", 0f, 0f);
+            UnityHost.Set(restore, "_action", CameraTargetControl.Action.Restore);
 
+            ScenarioTests.Scenario(replace).Execute(null, false);
             UnityHost.Seconds(3f);
+            AssertNear(new Vector2(8f, -2f), proCamera.transform.position);
 
-            // x weighted 1:3, y 1:1; the camera keeps its z.
-            AssertNear(new Vector2(7f, 0f), proCamera.transform.position);
-            Assert.Equal(-10f, proCamera.transform.position.z);
-            Assert.Same(proCamera, ProCamera2D.Instance);
-
-            proCamera.RemoveCameraTarget(other.transform);
+            ScenarioTests.Scenario(restore).Execute(null, false);
             UnityHost.Seconds(3f);
             AssertNear(new Vector2(4f, 2f), proCamera.transform.position);
         }
