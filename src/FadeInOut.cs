@@ -86,7 +86,7 @@ namespace LostInBardo
 
 			public float Fade
 			{
-				set { _source.volume = _originalVolume * value; }
+				set { _source.volume = _originalVolume * value; _source.mute = false; }
 			}
 
 			public void OnFadeOutComplete()

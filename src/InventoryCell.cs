@@ -22,11 +22,6 @@ namespace LostInBardo {
 		private Vector3 _imagePosition;
 		private Coroutine _animation;
 		private bool _vibrating;
-		/// <summary>
-		/// The stack a fly-in brings. It lands when the fly-in ends or is cut short.
-		/// </summary>
-		private ItemInteractive _pendingItem;
-		private int _pendingCount;
 
 		/// <summary>
 		/// 1-based across all pages.
@@ -71,10 +66,12 @@ namespace LostInBardo {
 		}
 
 		/// <summary>
-		/// from is a world point of the UI camera. The cell stays busy until the icon lands.
+		/// from is a world point of the UI camera. The stack is in the cell at once, so the next
+		/// put finds it; the cell stays busy until the icon lands.
 		/// </summary>
 		public void AddItemToCellAnimated(ItemInteractive item, Vector3 from, int count) {
-			StartAnimation(FlyIn(item, from, count));
+			AddItem(item, count, false);
+			StartAnimation(FlyIn(item, from));
 		}
 
 		/// <summary>
@@ -99,7 +96,7 @@ namespace LostInBardo {
 		}
 
 		/// <summary>
-		/// Stops the running animation at its end state; a flying item lands at once.
+		/// Stops the running animation at its end state.
 		/// </summary>
 		public void ResetItemAnimation() {
 			if (_animation != null)
@@ -140,16 +137,9 @@ namespace LostInBardo {
 			_flyingImage.gameObject.SetActive(false);
 			_flyingImage.transform.localScale = Vector3.one;
 			_image.transform.localScale = Vector3.one;
-			if (_pendingItem != null) {
-				var item = _pendingItem;
-				_pendingItem = null;
-				AddItem(item, _pendingCount, false);
-			}
 		}
 
-		private IEnumerator FlyIn(ItemInteractive item, Vector3 from, int count) {
-			_pendingItem = item;
-			_pendingCount = count;
+		private IEnumerator FlyIn(ItemInteractive item, Vector3 from) {
 			ShowFlyingImage(item, from);
 			for (float t = 0; t < 1; t += InventoryData.Instance.CellFadeTime) {
 				_flyingImage.transform.position = Vector3.LerpUnclamped(from, _image.transform.position, _posCurve.Evaluate(t));

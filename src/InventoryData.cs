@@ -212,7 +212,7 @@ namespace LostInBardo {
 								} else {
 									// The target cell sits on another page. The page is switched
 									// first and the item is placed without the fly-in animation.
-									ChangeOffset(((usedCell.CellNumber - 1)/_visibleCellsCount), () => PutItemToInventory(cookedItem.Item_Id, false, usedCell));
+									ChangeOffset(((usedCell.CellNumber - 1)/_visibleCellsCount) * _visibleCellsCount, () => PutItemToInventory(cookedItem.Item_Id, false, usedCell));
 								}
 								SoundDispatcher.Instance.PlaySound("Inventory_CombineItems");
 							} else {

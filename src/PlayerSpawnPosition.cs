@@ -34,6 +34,12 @@ namespace LostInBardo
                     player.transform.position = spawnInfo != null ? spawnInfo.SpawnPosition.position : scene.DefaultSpawnPoint.position;
                 }
 
+                // The screen comes out of the fade over the scene's fade-out time; below 0 it stays.
+                if (scene.FadeOutTime >= 0)
+                {
+                    InterfaceManager.Instance.Fade.Fade(FadeInOut.FadeDirection.In, scene.FadeOutTime);
+                }
+
                 // The setup scenario runs before the start scenario, and the two calls pass
                 // different flags.
                 if (scene.SetupScenario != null)

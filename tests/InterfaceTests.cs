@@ -146,6 +146,23 @@ namespace GameTests
             Assert.Equal("Sandwich", Cell(2).ItemId);
             Assert.Null(Cell(1).Item);
             AssertNear(new Vector2(-8, -8), PlayerPosition());
+
+            // A stack that keeps the rest sends the result to a free cell; on another page, that page is shown.
+            foreach (var id in new[] { "Wheat", "Salt", "Pepper" })
+            {
+                AddPrototype<ItemInteractive>(id);
+            }
+            Cell(2).RemoveItem();
+            foreach (var id in new[] { "Bread", "Bread", "Egg", "Wheat", "Salt", "Pepper" })
+            {
+                InventoryData.Instance.PutItemToInventory(id);
+            }
+            UnityHost.Seconds(1);
+            InterfaceManager.Instance.AddItemInHand(Prototype("Knife"));
+            ClickCell(1);
+            Assert.Equal(1, Cell(1).Count);
+            Assert.Equal("Sandwich", Cell(6).ItemId);
+            Assert.True(Cell(6).gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -222,11 +239,18 @@ namespace GameTests
                 UnityHost.Set(settings, "_startScenario", ScenarioTests.Scenario(start));
             };
 
+            // Taking the egg plays a sound, whose source the door's fade-out mutes.
+            UnityHost.Click(new Vector2(-8, 8));
+            UnityHost.Seconds(2);
             GoToKitchen();
 
             AssertNear(new Vector2(-7, -7), PlayerPosition());
             Assert.Null(GameObject.Find("Bread"));
             Assert.Null(GameObject.Find("Knife"));
+            // The screen comes back out of the fade, and sounds are heard again.
+            Assert.Equal(0f, InterfaceManager.Instance.Fade.Alpha);
+            SoundDispatcher.Instance.PlaySound("Inventory_NewItem");
+            Assert.All(SoundDispatcher.Instance.GetComponents<AudioSource>(), source => Assert.False(source.mute));
         }
 
         [Fact]

@@ -71,6 +71,12 @@ namespace GameTests
             Assert.Null(Cell(3).Item);
             Assert.Equal("Bread", Cell(1).Image.sprite.name);
             Assert.Equal("3", UnityHost.Get<UnityEngine.UI.Text>(Cell(1), "_count").text);
+
+            // A put that flies in holds its cell at once, so the next put takes another.
+            InventoryData.Instance.PutItemToInventory("Egg", true);
+            InventoryData.Instance.PutItemToInventory("Sandwich", true);
+            Assert.Equal("Egg", Cell(3).ItemId);
+            Assert.Equal("Sandwich", Cell(4).ItemId);
         }
 
         [Fact]
