@@ -30,7 +30,7 @@ public static class Program
 
         Console.WriteLine("Type: click X Y | rclick X Y | key NAME | wheel N | wait SECONDS | quit");
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!UnityHost.QuitRequested && (line = Console.ReadLine()) != null)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)

@@ -84,7 +84,7 @@ namespace PolyNav2D
 		/// The polygons' corners moved slightly into the walkable area along the corner's bisector,
 		/// so that paths round them without touching an edge.
 		/// </summary>
-		public readonly List<Vector2> Corners = new List<Vector2>();
+		internal readonly List<Vector2> Corners = new List<Vector2>();
 
 		public PolyMap(Polygon master, Polygon[] obstacles)
 		{
@@ -116,7 +116,7 @@ namespace PolyNav2D
 			}
 		}
 
-		public bool PointIsValid(Vector2 point)
+		internal bool PointIsValid(Vector2 point)
 		{
 			if (!_master.Contains(point))
 			{
@@ -134,10 +134,11 @@ namespace PolyNav2D
 		}
 
 		/// <summary>
-		/// Whether the segment touches no polygon edge; with walkable ends it is then walkable all along.
+		/// Whether the segment touches no polygon edge; with walkable ends and middle it is then walkable all along.
 		/// </summary>
-		public bool SegmentIsValid(Vector2 a, Vector2 b)
+		internal bool SegmentIsValid(Vector2 a, Vector2 b)
 		{
+			if (!PointIsValid((a + b) / 2f)) return false;
 			foreach (var polygon in _polygons)
 			{
 				var points = polygon.points;

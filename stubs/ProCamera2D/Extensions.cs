@@ -27,18 +27,15 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 	}
 
 	/// <summary>
-	/// Parallax root of the camera. No layers are drawn here; only the root position is kept.
+	/// Parallax root of the camera.
 	/// </summary>
 	public class ProCamera2DParallax : BasePC2D
 	{
-		private Vector2 _rootPosition;
-
 		/// <summary>
-		/// Moves the root with the camera when it is shifted at once, so the layers do not jump.
+		/// Called when the camera is shifted at once; no layers are drawn here, so there is nothing to move.
 		/// </summary>
 		public void ShiftRootPosition(Vector2 shift)
 		{
-			_rootPosition += shift;
 		}
 	}
 

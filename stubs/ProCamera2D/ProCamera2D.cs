@@ -15,8 +15,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 		/// <summary>
 		/// Seconds over which the camera closes the gap to its targets; 0 follows them at once.
 		/// </summary>
-		[SerializeField]
-		private float _followSmoothness = 0.15f;
+		private const float FollowSmoothness = 0.15f;
 
 		public List<CameraTarget> CameraTargets = new List<CameraTarget>();
 
@@ -83,7 +82,7 @@ namespace Com.LuisPedroFonseca.ProCamera2D
 			}
 
 			var position = transform.position;
-			var t = _followSmoothness > 0f ? Time.deltaTime / _followSmoothness : 1f;
+			var t = Time.deltaTime / FollowSmoothness;
 			if (h > 0f) position.x = Mathf.Lerp(position.x, x / h, t);
 			if (v > 0f) position.y = Mathf.Lerp(position.y, y / v, t);
 			transform.position = position;

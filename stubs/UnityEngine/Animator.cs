@@ -4,7 +4,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+	public enum AnimatorControllerParameterType { Trigger = 9 }
 
 	public class AnimatorControllerParameter
 	{
@@ -25,7 +25,6 @@ namespace UnityEngine
 		internal int _shortNameHash;
 
 		public int fullPathHash => _fullPathHash;
-		public int shortNameHash => _shortNameHash;
 
 		/// <summary>True when the name, alone or with its layer ("Base Layer.Name"), is the state's.</summary>
 		public bool IsName(string name)
@@ -60,7 +59,7 @@ namespace UnityEngine
 				for (int i = 0; i < 8; i++) crc = (crc >> 1) ^ (0xEDB88320 & (0 - (crc & 1)));
 			}
 			int hash = (int)~crc;
-			lock (_names) _names[hash] = name;
+			_names[hash] = name;
 			return hash;
 		}
 
@@ -86,9 +85,7 @@ namespace UnityEngine
 		/// <summary>Makes the state of that hash (short or full path) the current one.</summary>
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
-			string name;
-			lock (_names) _names.TryGetValue(stateNameHash, out name);
-			if (name != null) {
+			if (_names.TryGetValue(stateNameHash, out string name)) {
 				Play(name, layer, normalizedTime);
 			} else {
 				_state._shortNameHash = stateNameHash;

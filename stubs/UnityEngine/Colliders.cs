@@ -8,7 +8,6 @@ namespace UnityEngine
 	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		public abstract Bounds bounds { get; }
 
@@ -29,14 +28,14 @@ namespace UnityEngine
 			get
 			{
 				var half = new Vector3(size.x / 2f, size.y / 2f, 0f);
-				return BoxBounds(transform, new Vector3(offset.x, offset.y, 0f), half);
+				return BoxBounds(transform, Vector3.zero, half);
 			}
 		}
 
 		public override bool OverlapPoint(Vector2 point)
 		{
 			var local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
-			return Mathf.Abs(local.x - offset.x) <= size.x / 2f && Mathf.Abs(local.y - offset.y) <= size.y / 2f;
+			return Mathf.Abs(local.x) <= size.x / 2f && Mathf.Abs(local.y) <= size.y / 2f;
 		}
 
 		// World-space bounds of a box given in the transform's local space.
@@ -55,7 +54,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public abstract Bounds bounds { get; }
 	}
 

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Component and Behaviour.
-using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -20,16 +18,8 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_gameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -49,6 +39,4 @@ namespace UnityEngine
 
 		public bool isActiveAndEnabled { get { return _enabled && (object)_gameObject != null && _gameObject.activeInHierarchy; } }
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

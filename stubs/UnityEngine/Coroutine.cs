@@ -24,7 +24,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour Owner;
-		internal readonly IEnumerator Root;
 		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		object _wait;
 		float _waitUntil;
@@ -34,7 +33,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Owner = owner;
-			Root = routine;
 			_stack.Push(routine);
 			UnityHost.Coroutines.Add(this);
 		}

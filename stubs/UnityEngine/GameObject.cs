@@ -17,9 +17,7 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			_name = name;
 			_scene = UnityHost.SceneForNewObjects;
@@ -27,7 +25,6 @@ namespace UnityEngine
 			transform._gameObject = this;
 			_components.Add(transform);
 			UnityHost.GameObjects.Add(this);
-			foreach (var type in components) AddComponent(type);
 		}
 
 		public Transform transform { get { return (Transform)_components[0]; } }
@@ -101,14 +98,9 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
-			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
 			var list = new List<T>();
 			CollectInChildren(list, includeInactive);
-			return list.ToArray();
+			return list.FirstOrDefault();
 		}
 
 		void CollectInChildren<T>(List<T> list, bool includeInactive)
@@ -116,27 +108,6 @@ namespace UnityEngine
 			if (!includeInactive && !activeInHierarchy) return;
 			list.AddRange(_components.OfType<T>());
 			foreach (var child in transform._children.ToArray()) child._gameObject.CollectInChildren(list, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; (object)t != null; t = t._parent)
-			{
-				if (!t._gameObject.activeInHierarchy) continue;
-				var found = t._gameObject.GetComponent<T>();
-				if (found != null) return found;
-			}
-			return default(T);
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			bool received = false;
-			foreach (var behaviour in _components.OfType<MonoBehaviour>().ToArray())
-				received |= UnityHost.SendMessage(behaviour, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		// Moves this object and its children to another scene.
@@ -174,16 +145,9 @@ namespace UnityEngine
 			return SceneObjects().FirstOrDefault(go => go._name == name && go.activeInHierarchy);
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
 			return SceneObjects().FirstOrDefault(go => go._tag == tag && go.activeInHierarchy);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return SceneObjects().Where(go => go._tag == tag && go.activeInHierarchy).ToArray();
 		}
 	}
 }

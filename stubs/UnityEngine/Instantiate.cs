@@ -21,7 +21,7 @@ namespace UnityEngine
 			{
 				var asset = original.CloneObject();
 				asset._name = original._name + "(Clone)";
-				CopyFields(asset, typeof(Object), map);
+				CopyFields(original, asset, typeof(Object), map);
 				(asset as ScriptableObject)?.Created();
 				return asset;
 			}
@@ -36,8 +36,16 @@ namespace UnityEngine
 			}
 			if (position.HasValue) root.transform.position = position.Value;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value;
-			foreach (var clone in map.Values.OfType<Component>().Where(c => !(c is Transform)))
-				CopyFields(clone, clone is MonoBehaviour ? typeof(MonoBehaviour) : clone is Behaviour ? typeof(Behaviour) : typeof(Component), map);
+			// Engine components copy all their state; scripts only their serialized fields, the rest is as a new instance has it.
+			foreach (var pair in map.Where(p => p.Value is Component && !(p.Value is Transform)).ToArray())
+			{
+				var clone = pair.Value;
+				if (clone is Behaviour behaviour) behaviour._enabled = ((Behaviour)pair.Key)._enabled;
+				if (clone.GetType().Assembly == typeof(Object).Assembly)
+					CopyFields(pair.Key, clone, clone is MonoBehaviour ? typeof(MonoBehaviour) : clone is Behaviour ? typeof(Behaviour) : typeof(Component), map);
+				else
+					foreach (var field in JsonUtility.SerializedFields(clone.GetType())) field.SetValue(clone, CopyValue(field.GetValue(pair.Key), map, 0));
+			}
 			foreach (var clone in map.Values.OfType<MonoBehaviour>()) UnityHost.Behaviours.Add(clone);
 			UnityHost.RefreshTree(root);
 			return map[original];
@@ -58,13 +66,8 @@ namespace UnityEngine
 			map[source.transform] = transform;
 			foreach (var component in source._components.Skip(1))
 			{
-				var clone = (Component)component.CloneObject();
+				var clone = (Component)Activator.CreateInstance(component.GetType(), true);
 				clone._gameObject = go;
-				if (clone is MonoBehaviour mb)
-				{
-					mb._awoken = mb._started = mb._onEnableCalled = false;
-					mb._coroutines = new List<Coroutine>();
-				}
 				go._components.Add(clone);
 				map[component] = clone;
 			}
@@ -79,11 +82,11 @@ namespace UnityEngine
 
 		// Copies the fields declared below the given base type: references into the cloned tree go to the clones,
 		// collections and serializable classes are copied, everything else is shared.
-		static void CopyFields(object target, Type stopAt, Dictionary<Object, Object> map)
+		static void CopyFields(object source, object target, Type stopAt, Dictionary<Object, Object> map)
 		{
 			for (var t = target.GetType(); t != null && t != stopAt && t != typeof(object); t = t.BaseType)
 				foreach (var field in t.GetFields(UnityHost.InstanceFlags | BindingFlags.DeclaredOnly))
-					if (!field.IsLiteral) field.SetValue(target, CopyValue(field.GetValue(target), map, 0));
+					if (!field.IsLiteral) field.SetValue(target, CopyValue(field.GetValue(source), map, 0));
 		}
 
 		static object CopyValue(object value, Dictionary<Object, Object> map, int depth)

@@ -131,10 +131,9 @@ namespace UnityEngine
 
 		static object ReadValue(Type type, JsonElement json, object existing)
 		{
-			if (type == typeof(string)) return json.ValueKind == JsonValueKind.Null ? null : json.ValueKind == JsonValueKind.String ? json.GetString() : json.GetRawText();
-			if (type == typeof(bool)) return json.ValueKind == JsonValueKind.True || (json.ValueKind == JsonValueKind.Number && json.GetDouble() != 0);
-			if (type.IsEnum)
-				return json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString()) : Enum.ToObject(type, json.GetInt64());
+			if (type == typeof(string)) return json.GetString();
+			if (type == typeof(bool)) return json.GetBoolean();
+			if (type.IsEnum) return Enum.ToObject(type, json.GetInt64());
 			if (type.IsPrimitive)
 				return Convert.ChangeType(json.TryGetInt64(out var whole) ? (object)whole : json.GetDouble(), type, CultureInfo.InvariantCulture);
 			if (typeof(Object).IsAssignableFrom(type)) return Resources.ReadReference(type, json);

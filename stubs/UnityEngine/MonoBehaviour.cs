@@ -29,17 +29,9 @@ namespace UnityEngine
 			if (routine != null) routine.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var coroutine in _coroutines.ToArray())
-				if (coroutine.Root == routine) coroutine.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var coroutine in _coroutines.ToArray()) coroutine.Stop();
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -72,12 +72,10 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original, position, rotation);
 		}
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
 			if (IsNull(obj)) return;
-			UnityHost.QueueDestroy(obj, Time.time + t);
+			UnityHost.QueueDestroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -112,11 +110,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			return UnityHost.LiveObjects(typeof(T), false).Cast<T>().ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return UnityHost.LiveObjects(type, false).ToArray();
 		}
 	}
 }

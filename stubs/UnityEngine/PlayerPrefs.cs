@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		class Store
 		{
-			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
 			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
@@ -33,23 +32,14 @@ namespace UnityEngine
 			File.WriteAllText(file, JsonSerializer.Serialize(_store, new JsonSerializerOptions { WriteIndented = true }));
 		}
 
-		public static int GetInt(string key, int defaultValue = 0) { return _store.Ints.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { return _store.Floats.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return _store.Strings.TryGetValue(key, out var v) ? v : defaultValue; }
 
-		public static void SetInt(string key, int value) { Remove(key); _store.Ints[key] = value; Save(); }
 		public static void SetFloat(string key, float value) { Remove(key); _store.Floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); _store.Strings[key] = value; Save(); }
 
-		public static bool HasKey(string key) { return _store.Ints.ContainsKey(key) || _store.Floats.ContainsKey(key) || _store.Strings.ContainsKey(key); }
-
-		public static void DeleteKey(string key) { Remove(key); Save(); }
-
-		public static void DeleteAll() { _store = new Store(); Save(); }
-
 		static void Remove(string key)
 		{
-			_store.Ints.Remove(key);
 			_store.Floats.Remove(key);
 			_store.Strings.Remove(key);
 		}

@@ -39,33 +39,20 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		private Dictionary<string, object> _properties = new Dictionary<string, object>();
-		private Material _propertiesOwner;
 
-		public Material(Shader shader) { this.shader = shader; _propertiesOwner = this; }
-		public Material(Material source) : this(source.shader) { _properties = new Dictionary<string, object>(source._properties); }
+		public Material(Shader shader) { this.shader = shader; }
 
 		public Shader shader { get; set; }
 
-		public void SetFloat(string name, float value) => Set(name, value);
-		public float GetFloat(string name) => _properties.TryGetValue(name, out object v) ? (float)v : 0f;
-		public void SetVector(string name, Vector4 value) => Set(name, value);
-		public void SetColor(string name, Color value) => Set(name, value);
-
-		// A copy made by Instantiate shares the table until its first write.
-		private void Set(string name, object value)
-		{
-			if (!ReferenceEquals(_propertiesOwner, this)) {
-				_properties = new Dictionary<string, object>(_properties);
-				_propertiesOwner = this;
-			}
-			_properties[name] = value;
-		}
+		public void SetFloat(string name, float value) => _properties[name] = value;
+		public void SetVector(string name, Vector4 value) => _properties[name] = value;
+		public void SetColor(string name, Color value) => _properties[name] = value;
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	public class Texture2D : Texture

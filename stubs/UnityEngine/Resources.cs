@@ -40,20 +40,16 @@ namespace UnityEngine
 				.Select(LoadFile).FirstOrDefault(systemTypeInstance.IsInstanceOfType);
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		public static Object[] LoadAll(string path)
 		{
 			var folder = Path.Combine(UnityHost.ResourcesPath, path);
 			if (!Directory.Exists(folder))
 			{
-				var single = Load(path, systemTypeInstance);
+				var single = Load(path);
 				return single == null ? new Object[0] : new[] { single };
 			}
 			return Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Where(IsAssetFile).OrderBy(f => f, StringComparer.Ordinal)
-				.Select(LoadFile).Where(systemTypeInstance.IsInstanceOfType).ToArray();
+				.Select(LoadFile).ToArray();
 		}
 
 		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray(); }
@@ -82,8 +78,7 @@ namespace UnityEngine
 		static ScriptableObject ReadAsset(JsonElement json, string name)
 		{
 			var className = json.GetProperty("class").GetString();
-			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null)
-				?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == className);
+			var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
 			if (type == null) throw new InvalidDataException("Resources: no class " + className);
 			var asset = (ScriptableObject)Activator.CreateInstance(type, true);
 			asset.name = name;
@@ -93,23 +88,16 @@ namespace UnityEngine
 		}
 
 		// A reference to an engine object inside JSON: a name (a resource of that path, or else a blank
-		// placeholder of the field's type with that name), an inline asset, or Unity's {"instanceID": n}.
+		// placeholder of the field's type with that name).
 		internal static Object ReadReference(Type type, JsonElement json)
 		{
-			if (json.ValueKind == JsonValueKind.String)
-			{
-				var name = json.GetString();
-				var resource = Load(name, type);
-				if (resource != null || type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return resource;
-				var placeholder = (Object)Activator.CreateInstance(type, true);
-				placeholder.name = name;
-				return placeholder;
-			}
-			if (json.ValueKind != JsonValueKind.Object) return null;
-			if (json.TryGetProperty("class", out _)) return ReadAsset(json, "");
-			if (json.TryGetProperty("instanceID", out var id))
-				return UnityHost.AllObjects.FirstOrDefault(o => o._id == id.GetInt32() && !o._destroyed && type.IsInstanceOfType(o));
-			return null;
+			if (json.ValueKind != JsonValueKind.String) return null;
+			var name = json.GetString();
+			var resource = Load(name, type);
+			if (resource != null || type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return resource;
+			var placeholder = (Object)Activator.CreateInstance(type, true);
+			placeholder.name = name;
+			return placeholder;
 		}
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(SceneData data) { _data = data; }
 
 		public string name { get { return _data == null ? "" : _data.Name; } }
-		public int buildIndex { get { return _data == null ? -1 : _data.BuildIndex; } }
 
 		public static bool operator ==(Scene a, Scene b) { return a._data == b._data; }
 		public static bool operator !=(Scene a, Scene b) { return a._data != b._data; }
@@ -35,7 +34,7 @@ namespace UnityEngine.SceneManagement
 		public override int GetHashCode() { return _data == null ? 0 : _data.GetHashCode(); }
 	}
 
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{

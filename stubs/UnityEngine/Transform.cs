@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): Transform hierarchy and RectTransform.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
@@ -59,13 +58,7 @@ namespace UnityEngine
 			return new Vector3(p.x / _localScale.x, p.y / _localScale.y, p.z / _localScale.z);
 		}
 
-		public Transform parent
-		{
-			get { return _parent; }
-			set { SetParent(value, true); }
-		}
-
-		public Transform root { get { return (object)_parent == null ? this : _parent.root; } }
+		public Transform parent { get { return _parent; } }
 
 		public int childCount { get { return _children.Count; } }
 
@@ -107,8 +100,6 @@ namespace UnityEngine
 			}
 			return current;
 		}
-
-		public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform

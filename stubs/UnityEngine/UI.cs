@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft = 0, LowerCenter = 7 }
 
 	public class CanvasGroup : Behaviour
 	{

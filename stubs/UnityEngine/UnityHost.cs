@@ -28,7 +28,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> GameObjects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> _destroyQueue = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
 
 		internal static bool InFrame;
@@ -130,6 +130,7 @@ namespace UnityEngine
 		// The player closing the game (or Application.Quit): OnApplicationQuit to every script.
 		public static void Quit()
 		{
+			if (QuitRequested) return;
 			QuitRequested = true;
 			foreach (var mb in Behaviours.ToArray())
 				if (!mb._destroyed && !mb._gameObject._isAsset) Send(mb, "OnApplicationQuit");
@@ -197,8 +198,6 @@ namespace UnityEngine
 			}
 			return true;
 		}
-
-		internal static bool SendMessage(MonoBehaviour mb, string name, object arg) { return Send(mb, name, arg); }
 
 		internal static void SendToObject(GameObject go, string name, object arg = null)
 		{
@@ -275,16 +274,13 @@ namespace UnityEngine
 
 		// ---- destruction ----
 
-		internal static void QueueDestroy(Object o, float time)
-		{
-			_destroyQueue.Add(new KeyValuePair<Object, float>(o, time));
-		}
+		internal static void QueueDestroy(Object o) { _destroyQueue.Add(o); }
 
 		static void ProcessDestroyQueue()
 		{
-			var due = _destroyQueue.Where(pair => pair.Value <= Time.time).ToArray();
-			_destroyQueue.RemoveAll(pair => pair.Value <= Time.time);
-			foreach (var pair in due) DestroyNow(pair.Key);
+			var due = _destroyQueue.ToArray();
+			_destroyQueue.Clear();
+			foreach (var o in due) DestroyNow(o);
 		}
 
 		internal static void DestroyNow(Object o)

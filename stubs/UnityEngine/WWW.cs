@@ -17,33 +17,24 @@ namespace UnityEngine
 	{
 		static readonly HttpClient _client = new HttpClient();
 		readonly Task _request;
-		string _text = "";
-		string _error;
 
 		public WWW(string url, WWWForm form)
 		{
 			_request = Post(url, form);
 		}
 
+		// The scripts only wait for the request to end, whether or not it succeeded; the answer is not read.
 		async Task Post(string url, WWWForm form)
 		{
 			try
 			{
-				using (var response = await _client.PostAsync(url, new FormUrlEncodedContent(form.Fields)))
-				{
-					_text = await response.Content.ReadAsStringAsync();
-					if (!response.IsSuccessStatusCode) _error = (int)response.StatusCode + " " + response.ReasonPhrase;
-				}
+				using (await _client.PostAsync(url, new FormUrlEncodedContent(form.Fields))) { }
 			}
-			catch (System.Exception e)
+			catch (System.Exception)
 			{
-				_error = e.Message;
 			}
 		}
 
-		public bool isDone { get { return _request.IsCompleted; } }
-		public string error { get { return isDone ? _error : null; } }
-		public string text { get { return isDone ? _text : ""; } }
-		public override bool keepWaiting { get { return !isDone; } }
+		public override bool keepWaiting { get { return !_request.IsCompleted; } }
 	}
 }
