@@ -1,14 +1,9 @@
 namespace LostInBardo
 {
     /// <summary>
-    /// The cursor a door shows, by the direction it leads.
+    /// The cursor a door shows. Nothing reads it, so it has no values.
     /// </summary>
     public enum DoorCursorType
     {
-        None,
-        Left,
-        Right,
-        Up,
-        Down
     }
 }

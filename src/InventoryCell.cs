@@ -48,14 +48,10 @@ namespace LostInBardo {
 		}
 
 		/// <summary>
-		/// The same item adds to the stack; another item replaces the stack, and null empties the
-		/// cell. A load passes animate false, so the icon does not pop in.
+		/// The same item adds to the stack; another item replaces the stack. A load passes animate
+		/// false, so the icon does not pop in.
 		/// </summary>
 		public void AddItem(ItemInteractive item, int count = 1, bool animate = true) {
-			if (item == null) {
-				RemoveItem();
-				return;
-			}
 			if (item != Item)
 				Count = 0;
 			Item = item;

@@ -44,19 +44,9 @@ namespace LostInBardo
             _values[index] = value;
         }
 
-        /// <summary>
-        /// A name that is not among Variables is logged and not set.
-        /// </summary>
         public void SetValue(string name, int value)
         {
-            var index = Array.IndexOf(_variables, name);
-            if (index < 0)
-            {
-                Debug.LogError("[StateItemVariables] Unknown variable " + name);
-                return;
-            }
-
-            SetValue(index, value);
+            SetValue(Array.IndexOf(_variables, name), value);
         }
 
         public void Reset()

@@ -30,11 +30,6 @@ namespace LostInBardo
         {
             get
             {
-                if (IsNull)
-                {
-                    return null;
-                }
-
                 var name = Name;
                 return Resources.FindObjectsOfTypeAll<GameObject>().FirstOrDefault(obj => obj.name == name && !string.IsNullOrEmpty(obj.scene.name));
             }

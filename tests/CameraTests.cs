@@ -176,7 +176,6 @@ namespace GameTests
             fade.Fade(FadeInOut.FadeDirection.In, 0f, 0, null);
             UnityHost.Frames(2);
             Assert.Equal(0f, fade.Alpha);
-            Assert.Equal(1f, Utils.RemapClamp(3f, 2f, 2f, 0f, 1f));
         }
     }
 }

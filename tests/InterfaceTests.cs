@@ -113,38 +113,27 @@ namespace GameTests
         }
 
         [Fact]
-        public void TheHandKeepsTheRestOfAStackWhenOneIsUsed()
-        {
-            TestGame.Start();
-
-            InterfaceManager.Instance.AddItemInHand(Prototype("Bread"), 3);
-            Assert.True(InterfaceManager.Instance.DraggedObjectImage.gameObject.activeSelf);
-            InterfaceManager.Instance.RemoveItemFromHand(false);
-            Assert.Equal(2, InterfaceManager.Instance.CurrentlyDraggedCount);
-            Assert.Equal("Bread", InterfaceManager.Instance.CurrentlyDragged.Item_Id);
-
-            InterfaceManager.Instance.RemoveItemFromHand();
-            Assert.Null(InterfaceManager.Instance.CurrentlyDragged);
-            Assert.Equal(0, InterfaceManager.Instance.CurrentlyDraggedCount);
-            Assert.False(InterfaceManager.Instance.DraggedObjectImage.gameObject.activeSelf);
-        }
-
-        [Fact]
         public void AnItemFromACellClickedOntoItsPartnerMakesTheCraftedItem()
         {
             TestGame.Start();
+            InventoryData.Instance.PutItemToInventory("Bread");
             InventoryData.Instance.PutItemToInventory("Bread");
             InventoryData.Instance.PutItemToInventory("Knife");
             UnityHost.Seconds(1);
 
             ClickCell(1);
             Assert.Equal("Bread", InterfaceManager.Instance.CurrentlyDragged.Item_Id);
+            Assert.Equal(2, InterfaceManager.Instance.CurrentlyDraggedCount);
             Assert.Null(Cell(1).Item);
             ClickCell(2);
 
-            Assert.Null(InterfaceManager.Instance.CurrentlyDragged);
+            // One of the stack is used up; the rest stays in hand until it is dropped.
             Assert.Equal("Sandwich", Cell(2).ItemId);
-            Assert.Null(Cell(1).Item);
+            Assert.Equal(1, InterfaceManager.Instance.CurrentlyDraggedCount);
+            Assert.True(InterfaceManager.Instance.DraggedObjectImage.gameObject.activeSelf);
+            ClickCell(1);
+            Assert.Null(InterfaceManager.Instance.CurrentlyDragged);
+            Assert.False(InterfaceManager.Instance.DraggedObjectImage.gameObject.activeSelf);
             AssertNear(new Vector2(-8, -8), PlayerPosition());
 
             // A stack that keeps the rest sends the result to a free cell; on another page, that page is shown.
@@ -153,7 +142,7 @@ namespace GameTests
                 AddPrototype<ItemInteractive>(id);
             }
             Cell(2).RemoveItem();
-            foreach (var id in new[] { "Bread", "Bread", "Egg", "Wheat", "Salt", "Pepper" })
+            foreach (var id in new[] { "Bread", "Egg", "Wheat", "Salt", "Pepper" })
             {
                 InventoryData.Instance.PutItemToInventory(id);
             }

@@ -35,7 +35,7 @@ namespace GameTests
 
         static PlayerController LoadPlayer()
         {
-            return LoadScene(new Vector2(-8f, 0f), go =>
+            return LoadScene(new Vector2(-9f, 3f), go =>
             {
                 go.AddComponent<Animator>();
                 var player = go.AddComponent<PlayerController>();
@@ -56,11 +56,12 @@ namespace GameTests
         {
             var player = LoadPlayer();
 
-            player.TargetPos = new Vector2(8f, 0f);
+            player.TargetPos = new Vector2(9f, 9f);
             UnityHost.Frame();
             Assert.True(player.Animator.GetBool("walking"));
 
-            // The way round is about 22 units long: some 4.4 seconds at speed 5.
+            // The straight line cuts the hole's corner (its midpoint is outside); the way round
+            // the corner is about 19 units: some 3.8 seconds at speed 5.
             for (int i = 0; i < 6 * 60; i++)
             {
                 UnityHost.Frame();
@@ -71,7 +72,7 @@ namespace GameTests
             Assert.True(player.TargetReached);
             Assert.False(player.TargetInvalid);
             Assert.False(player.Animator.GetBool("walking"));
-            Assert.Equal(new Vector3(8f, 0f, 1f), player.transform.position);
+            Assert.Equal(new Vector3(9f, 9f, 1f), player.transform.position);
         }
 
         [Fact]
@@ -85,7 +86,7 @@ namespace GameTests
             Assert.True(player.TargetInvalid);
             Assert.False(player.TargetReached);
             Assert.False(player.Animator.GetBool("walking"));
-            Assert.Equal(new Vector3(-8f, 0f, 1f), player.transform.position);
+            Assert.Equal(new Vector3(-9f, 3f, 1f), player.transform.position);
         }
 
         [Fact]

@@ -78,7 +78,7 @@ namespace GameTests
             Assert.Equal(1f, second.GetComponent<CanvasGroup>().alpha);
 
             // A skip hides the phrase in front.
-            Assert.True(TextBubbleManager.Instance.TrySkip());
+            Assert.True(InterfaceManager.Instance.DoTrySkipEvent());
             Assert.Equal(new[] { first }, Bubbles());
         }
 

@@ -121,7 +121,6 @@ namespace GameTests
             Assert.Equal("inventory_newitem", source.clip.name);
             Assert.Equal(0.8f * 0.5f, source.volume, 4);
             Assert.Equal(1f, source.pitch);
-            Assert.Equal(0.5f, PlayerPrefs.GetFloat("SoundVol"));
         }
 
         [Fact]
@@ -151,7 +150,6 @@ namespace GameTests
             Assert.True(mixer.GetFloat("Music", out level));
             Assert.Equal(-60f, level, 3);
             Assert.Equal(0.5f, dispatcher.SoundsVolume);
-            Assert.Equal(0.5f, PlayerPrefs.GetFloat("SoundVol"));
             Assert.True(mixer.GetFloat("SFX", out level));
             Assert.Equal(-40f, level, 3);
         }

@@ -162,52 +162,29 @@ namespace GameTests
         }
 
         [Fact]
-        public void SkipEndsASkippableStepAtOnce()
+        public void AClickSkipsTheSkippableStepsAtOnceAndLeavesTheOthers()
         {
-            UnityHost.Reset();
-            LoadScene(() =>
-            {
-                new GameObject("Actor");
-                new GameObject("Target").transform.position = new Vector3(4f, 0f, 0f);
-            });
-
+            TestGame.Start();
+            new GameObject("Actor");
+            new GameObject("Other");
+            new GameObject("Target").transform.position = new Vector3(4f, 0f, 0f);
             var move = Step<SimpleTranspositionEvent>("Actor", 0f, 10f);
             UnityHost.Set(move, "_posTo", new WeakGameObject { Name = "Target" });
-            var finished = 0;
-            var scenario = Scenario(move);
-            scenario.Execute(() => finished++, false);
-            UnityHost.Frame(0.5f);
-            var actor = GameObject.Find("Actor").transform;
-            AssertNear(new Vector3(0.2f, 0f, 0f), actor.position);
-
-            Assert.True(ScenarioData.TrySkip());
-            AssertNear(new Vector3(4f, 0f, 0f), actor.position);
-            UnityHost.Frame();
-            Assert.Equal(1, finished);
-            Assert.False(ScenarioData.TrySkip());
-        }
-
-        [Fact]
-        public void SkipLeavesAStepThatIsNotSkippable()
-        {
-            UnityHost.Reset();
-            LoadScene(() =>
-            {
-                new GameObject("Actor");
-                new GameObject("Target").transform.position = new Vector3(4f, 0f, 0f);
-            });
-
-            var move = Step<SimpleTranspositionEvent>("Actor", 0f, 10f);
-            UnityHost.Set(move, "_posTo", new WeakGameObject { Name = "Target" });
-            UnityHost.Set(move, "_skipable", false);
-            var scenario = Scenario(move);
+            var held = Step<SimpleTranspositionEvent>("Other", 0f, 10f);
+            UnityHost.Set(held, "_posTo", new WeakGameObject { Name = "Target" });
+            UnityHost.Set(held, "_skipable", false);
+            var scenario = Scenario(held);
+            Scenario(move).Execute(null, false);
             scenario.Execute(null, false);
             UnityHost.Frame(0.5f);
 
-            Assert.False(ScenarioData.TrySkip());
-            UnityHost.Frame(0.5f);
-            AssertNear(new Vector3(0.4f, 0f, 0f), GameObject.Find("Actor").transform.position);
+            // The click goes to the skip, not to the floor.
+            UnityHost.Click(new Vector2(-8f, 0f));
+            AssertNear(new Vector3(4f, 0f, 0f), GameObject.Find("Actor").transform.position);
+            Assert.InRange(GameObject.Find("Other").transform.position.x, 0.2f, 0.3f);
             Assert.True(scenario.InProgress);
+            UnityHost.Seconds(1f);
+            Assert.Equal(new Vector2(-8f, -8f), (Vector2)PlayerController.Instance.transform.position);
         }
 
         [Fact]

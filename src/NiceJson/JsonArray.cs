@@ -34,11 +34,7 @@ namespace NiceJson
             string result = "[";
             foreach (JsonNode node in this.m_list)
             {
-                if (node != null)
-                    result += node.ToJsonString();
-                else
-                    result += STRING_LITERAL_NULL;
-                result += ",";
+                result += node.ToJsonString() + ",";
             }
             if (result[result.Length - 1] == ',')
                 result = result.Substring(0, result.Length - 1);

@@ -26,10 +26,6 @@ namespace NiceJson
             {
                 return ((JsonObject)this)[key];
             }
-            set
-            {
-                ((JsonObject)this)[key] = value;
-            }
         }
 
         public bool ContainsKey(string key)
@@ -115,7 +111,7 @@ namespace NiceJson
 
         /// <summary>
         /// Reads one JSON value: an object, an array, a string, a number, true, false or null (a
-        /// JsonBasic holding null). Malformed text throws FormatException.
+        /// JsonBasic holding null).
         /// </summary>
         public static JsonNode ParseJsonString(string jsonString)
         {
@@ -126,9 +122,6 @@ namespace NiceJson
         private static JsonNode ParseValue(string json, ref int index)
         {
             SkipWhitespace(json, ref index);
-            if (index >= json.Length)
-                throw new FormatException("Unexpected end of JSON");
-
             char c = json[index];
             if (c == '{')
                 return ParseObject(json, ref index);
@@ -167,11 +160,9 @@ namespace NiceJson
             while (true)
             {
                 SkipWhitespace(json, ref index);
-                if (index >= json.Length || json[index] != '"')
-                    throw new FormatException("Expected a key at " + index);
                 string key = ParseString(json, ref index);
                 SkipWhitespace(json, ref index);
-                Expect(json, ref index, ':');
+                index++;
                 result[key] = ParseValue(json, ref index);
                 SkipWhitespace(json, ref index);
                 if (index < json.Length && json[index] == ',')
@@ -179,7 +170,7 @@ namespace NiceJson
                     index++;
                     continue;
                 }
-                Expect(json, ref index, '}');
+                index++;
                 return result;
             }
         }
@@ -203,7 +194,7 @@ namespace NiceJson
                     index++;
                     continue;
                 }
-                Expect(json, ref index, ']');
+                index++;
                 return result;
             }
         }
@@ -217,8 +208,6 @@ namespace NiceJson
             index++;
             while (true)
             {
-                if (index >= json.Length)
-                    throw new FormatException("Unterminated string");
                 char c = json[index++];
                 if (c == '"')
                     return result.ToString();
@@ -227,8 +216,6 @@ namespace NiceJson
                     result.Append(c);
                     continue;
                 }
-                if (index >= json.Length)
-                    throw new FormatException("Unterminated string");
                 char escaped = json[index++];
                 switch (escaped)
                 {
@@ -238,8 +225,6 @@ namespace NiceJson
                     case 'r': result.Append('\r'); break;
                     case 't': result.Append('\t'); break;
                     case 'u':
-                        if (index + 4 > json.Length)
-                            throw new FormatException("Unterminated string");
                         result.Append((char)int.Parse(json.Substring(index, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
                         index += 4;
                         break;
@@ -254,8 +239,6 @@ namespace NiceJson
             while (index < json.Length && "+-0123456789.eE".IndexOf(json[index]) >= 0)
                 index++;
             string number = json.Substring(start, index - start);
-            if (number.Length == 0)
-                throw new FormatException("Unexpected character at " + start);
             if (number.IndexOfAny(new[] { '.', 'e', 'E' }) >= 0)
                 return new JsonBasic(double.Parse(number, NumberStyles.Float, CultureInfo.InvariantCulture));
             return new JsonBasic(long.Parse(number, NumberStyles.Integer, CultureInfo.InvariantCulture));
@@ -265,13 +248,6 @@ namespace NiceJson
         {
             while (index < json.Length && char.IsWhiteSpace(json[index]))
                 index++;
-        }
-
-        private static void Expect(string json, ref int index, char expected)
-        {
-            if (index >= json.Length || json[index] != expected)
-                throw new FormatException("Expected '" + expected + "' at " + index);
-            index++;
         }
     }
 }
