@@ -45,7 +45,12 @@ public static class Program
                     UnityHost.Seconds(0.1f);
                     break;
                 case "key":
-                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                    KeyCode key;
+                    if (!Enum.TryParse(words[1], true, out key))
+                    {
+                        Console.WriteLine("Unknown key: " + words[1]);
+                        continue;
+                    }
                     UnityHost.KeyDown(key);
                     UnityHost.Frame();
                     UnityHost.KeyUp(key);
