@@ -31,12 +31,7 @@ public class EntryPointTests
         UnityHost.Seconds(1);
 
         // A restart: the same PlayerPrefs, a fresh engine.
-        var prefs = UnityHost.PlayerPrefsPath;
-        UnityHost.Reset();
-        UnityHost.PlayerPrefsPath = prefs;
-        Scenes.Register();
-        SceneManager.LoadScene(0);
-        UnityHost.Seconds(1);
+        TestGame.Restart();
 
         Assert.Equal(Scenes.Kitchen, SceneManager.GetActiveScene().name);
         Assert.Null(GameObject.Find("Bread"));

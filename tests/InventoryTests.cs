@@ -193,12 +193,7 @@ namespace GameTests
             Assert.Contains(saved, data => data.Cell == 3 && data.Item == "Knife" && data.Count == 1);
 
             // A restart on the same PlayerPrefs.
-            var prefs = UnityHost.PlayerPrefsPath;
-            UnityHost.Reset();
-            UnityHost.PlayerPrefsPath = prefs;
-            Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
-            UnityHost.Seconds(1);
+            TestGame.Restart();
 
             Assert.Equal("Bread", Cell(1).ItemId);
             Assert.Equal(2, Cell(1).Count);

@@ -182,12 +182,7 @@ namespace GameTests
             SaveAndWait(null);
 
             // A restart: the same PlayerPrefs, a fresh engine; the entry point loads the autosave.
-            var prefs = UnityHost.PlayerPrefsPath;
-            UnityHost.Reset();
-            UnityHost.PlayerPrefsPath = prefs;
-            Scenes.Register();
-            SceneManager.LoadScene(0);
-            UnityHost.Seconds(1f);
+            TestGame.Restart();
 
             Assert.Equal(3, StateItemVariables.Instance.GetValue("BreadCut"));
         }

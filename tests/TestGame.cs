@@ -33,4 +33,17 @@ public static class TestGame
         SceneManager.LoadScene(0);
         UnityHost.Seconds(1);
     }
+
+    /// <summary>
+    /// A restart: a fresh engine on the same PlayerPrefs folder, started as Start does.
+    /// </summary>
+    public static void Restart()
+    {
+        var prefs = UnityHost.PlayerPrefsPath;
+        UnityHost.Reset();
+        UnityHost.PlayerPrefsPath = prefs;
+        Scenes.Register();
+        SceneManager.LoadScene(0);
+        UnityHost.Seconds(1);
+    }
 }
