@@ -1,10 +1,12 @@
 // The host's part: what the game's scene files hold, built in code (no scene files are written).
 // Fields are set by name with UnityHost.Set, the way a scene file sets serialized fields.
 using System.Collections.Generic;
+using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
 using LostInBardo;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class Scenes
@@ -36,12 +38,34 @@ public static class Scenes
 
     private static T Add<T>(GameObject go, params object[] fields) where T : Component
     {
-        var component = go.AddComponent<T>();
+        return Set(go.AddComponent<T>(), fields);
+    }
+
+    private static T Set<T>(T component, params object[] fields) where T : Component
+    {
         for (int i = 0; i < fields.Length; i += 2)
         {
             UnityHost.Set(component, (string)fields[i], fields[i + 1]);
         }
         return component;
+    }
+
+    /// <summary>
+    /// A Button on go whose click calls onClick, as a scene file wires a button to its handler.
+    /// </summary>
+    private static Button OnClick(GameObject go, UnityAction onClick)
+    {
+        var button = go.AddComponent<Button>();
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    /// <summary>
+    /// A button whose label shows the localised text of key.
+    /// </summary>
+    private static Button LocalisedButton(string name, Transform parent, string key, UnityAction onClick)
+    {
+        return OnClick(Add<LocalisableText>(Obj(name, parent), "Key", key).gameObject, onClick);
     }
 
     private static AnimationCurve Curve(float from, float to)
@@ -140,6 +164,13 @@ public static class Scenes
         var cellsRoot = Obj("CellsRoot", inventory.transform);
         cellsRoot.AddComponent<RectTransform>();
         var arrows = Obj("Arrows", inventory.transform);
+        foreach (var right in new[] { false, true })
+        {
+            var arrow = Obj(right ? "Right" : "Left", arrows.transform, right ? 6 : -2);
+            arrow.AddComponent<Image>();
+            arrow.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+            Add<InventoryArrow>(arrow, "_rightArrow", right);
+        }
         var description = Obj("Description", ui.transform, 0, -8);
         var fade = Obj("Fade", ui.transform);
         fade.AddComponent<Image>().color = new Color(0, 0, 0, 0);
@@ -171,7 +202,7 @@ public static class Scenes
         manager.AddComponent<SaveSystem>();
         var inventoryData = Add<InventoryData>(manager, "_cellPosAnimCurve", Curve(0, 1),
             "_cellScaleAnimCurve", Curve(1, 1), "_cellsRoot", cellsRoot.transform,
-            "_cellObject", cellPrefab, "_arrows", arrows, "_visibleCellsCount", 5, "_cellsWidth", 2);
+            "_cellObject", cellPrefab, "_arrows", arrows, "_visibleCellsCount", 3, "_cellsWidth", 2);
         inventoryData.Items = prototypes;
         inventoryData.Description = description;
         inventoryData.DescriptionItemName = Label("ItemName", description.transform);
@@ -184,8 +215,9 @@ public static class Scenes
             "_volumeDistribution", Curve(-80, 0));
         var settings = ScriptableObject.CreateInstance<AnalyticsSettings>();
         UnityHost.Set(settings, "_timers", new[] { "Kitchen" });
-        // AnalyticsHelper is internal to the game: added by type name, as a scene file names it.
-        UnityHost.Set(manager.AddComponent(typeof(GameEntryPoint).Assembly.GetType("LostInBardo.AnalyticsHelper")), "_settings", settings);
+        // AnalyticsHelper is internal to the game: added by type name, as a scene file names it, on an object
+        // named as its save entry, since saves are matched to objects by name.
+        UnityHost.Set(Obj("AnalyticsHeper", manager.transform).AddComponent(typeof(GameEntryPoint).Assembly.GetType("LostInBardo.AnalyticsHelper")), "_settings", settings);
         manager.AddComponent<AnalyticsSender>();
         manager.AddComponent<InactivityDetector>();
         Add<StateItemVariables>(manager, "_variables", new[] { "BreadCut" });
@@ -195,15 +227,25 @@ public static class Scenes
     private static MainMenuView BuildMenu(Transform parent)
     {
         var menu = Obj("MainMenu", parent);
-        var save = Obj("SaveView", menu.transform);
-        var saveView = Add<SaveLoadView>(save, "_autosave", Label("Autosave", save.transform),
-            "_saveButtons", new List<Text> { Label("Slot1", save.transform), Label("Slot2", save.transform) });
-        save.SetActive(false);
-        var load = Obj("LoadView", menu.transform);
-        var loadView = Add<SaveLoadView>(load, "_autosave", Label("Autosave", load.transform),
-            "_saveButtons", new List<Text> { Label("Slot1", load.transform), Label("Slot2", load.transform) });
-        load.SetActive(false);
-        var settings = Obj("Settings", menu.transform);
+        var view = menu.AddComponent<MainMenuView>();
+        LocalisedButton("NewGame", menu.transform, "Menu_NewGame", view.OnNewGame);
+        var saveButton = LocalisedButton("Save", menu.transform, "Menu_Save", view.OnSave);
+        var loadButton = LocalisedButton("Load", menu.transform, "Menu_Load", view.OnLoad);
+        LocalisedButton("Settings", menu.transform, "Menu_Settings", view.OnSettings);
+        LocalisedButton("Credits", menu.transform, "Menu_Credits", view.OnCredits);
+        LocalisedButton("Language", menu.transform, "Menu_Language", view.OnLanguage);
+        var language = Label("LanguageName", menu.transform);
+        language.text = "(English)";
+        foreach (var (name, onClick) in new (string, UnityAction)[] { ("Facebook", view.OnFacebook),
+            ("Steam", view.OnSteam), ("Web", view.OnWeb), ("Subscribe", view.OnSubscribe) })
+        {
+            var link = Label(name, menu.transform);
+            link.text = name;
+            OnClick(link.gameObject, onClick);
+        }
+        LocalisedButton("Exit", menu.transform, "Menu_Exit", view.OnExit);
+
+        var settings = Obj("SettingsView", menu.transform);
         var settingsView = Add<SettingsView>(settings, "_musicVolume", Obj("Music", settings.transform).AddComponent<Slider>(),
             "_soundVolume", Obj("Sounds", settings.transform).AddComponent<Slider>(),
             "_fullscreenToggle", Obj("Fullscreen", settings.transform).AddComponent<Toggle>());
@@ -211,24 +253,44 @@ public static class Scenes
         var version = Obj("Version", menu.transform);
         version.AddComponent<Text>();
         var versionView = version.AddComponent<VersionView>();
-        var credits = Obj("Credits", menu.transform);
+        var credits = Obj("CreditsView", menu.transform);
         credits.SetActive(false);
-        return Add<MainMenuView>(menu, "SaveView", saveView, "LoadView", loadView, "_settingsView", settingsView,
-            "_versionView", versionView, "_credits", credits, "_langButtonText", Label("Language", menu.transform),
-            "_saveGameButton", Obj("SaveButton", menu.transform).AddComponent<Button>(),
-            "_loadBGameutton", Obj("LoadButton", menu.transform).AddComponent<Button>());
+        return Set(view, "SaveView", SaveLoad("SaveView", menu.transform), "LoadView", SaveLoad("LoadView", menu.transform),
+            "_settingsView", settingsView, "_versionView", versionView, "_credits", credits, "_langButtonText", language,
+            "_saveGameButton", saveButton, "_loadBGameutton", loadButton);
+    }
+
+    /// <summary>
+    /// A save or load view: the autosave and two slots, each label a button for its slot.
+    /// </summary>
+    private static SaveLoadView SaveLoad(string name, Transform parent)
+    {
+        var go = Obj(name, parent);
+        var view = go.AddComponent<SaveLoadView>();
+        var labels = new[] { "Autosave", "Slot1", "Slot2" }.Select((label, slot) =>
+        {
+            var text = Label(label, go.transform);
+            OnClick(text.gameObject, () => view.SaveSystemActon(slot));
+            return text;
+        }).ToList();
+        go.SetActive(false);
+        return Set(view, "_autosave", labels[0], "_saveButtons", labels.Skip(1).ToList());
     }
 
     private static GameObject BuildFeedback(Transform parent)
     {
         var feedback = Obj("Feedback", parent);
         var editor = Obj("Editor", feedback.transform);
+        Add<LocalisableText>(Obj("Title", editor.transform), "Key", "Feedback_Title");
         var confirmation = Obj("Confirmation", feedback.transform);
+        Add<LocalisableText>(Obj("Thanks", confirmation.transform), "Key", "Feedback_Thanks");
         confirmation.SetActive(false);
-        Add<FeedbackSender>(feedback, "_back", feedback.AddComponent<Image>(),
+        var sender = feedback.AddComponent<FeedbackSender>();
+        Set(sender, "_back", feedback.AddComponent<Image>(),
             "_input", Obj("Input", editor.transform).AddComponent<InputField>(),
-            "_button", Obj("Send", editor.transform).AddComponent<Button>(),
+            "_button", LocalisedButton("Send", editor.transform, "Feedback_Send", sender.SendEmail),
             "_editor", editor, "_confirmation", confirmation, "_url", FeedbackUrl);
+        OnClick(Obj("Close", feedback.transform), sender.Close);
         feedback.SetActive(false);
         return feedback;
     }
@@ -282,6 +344,10 @@ public static class Scenes
         UnityHost.Set(loadingDoor, "_doorNameOpenId", "Door_Open");
         UnityHost.Set(loadingDoor, "_doorNameCloseId", "Door_Closed");
         Item(Obj("Egg", null, -8, 8), "Egg");
+        var poster = Obj("FeedbackPoster", null, -8, 0);
+        poster.AddComponent<SpriteRenderer>();
+        poster.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
+        poster.AddComponent<FeedbackItem>().Item_Id = "FeedbackPoster";
     }
 
     private static void BuildKitchen()

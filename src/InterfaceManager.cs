@@ -226,7 +226,7 @@ namespace LostInBardo {
 		}
 
 		/// <summary>
-		/// Items, doors and cells took their click already in their mouse handlers. A door also
+		/// Items, doors, cells and arrows took their click already in their mouse handlers. A door also
 		/// gets walked to, and opens on arrival; a click on the floor skips or walks there.
 		/// </summary>
 		private void OnLeftClick() {
@@ -245,7 +245,7 @@ namespace LostInBardo {
 					PlayerController.Instance.TargetPos = door.transform.position;
 				}
 			}
-			if (_clickTaken || MouseOverItem != null || InventoryData.Instance.OverInventoryCell)
+			if (_clickTaken || MouseOverItem != null || InventoryData.Instance.OverInventoryCell || InventoryData.Instance.OverArrow)
 				return;
 
 			// Input locked by an event still lets a click on the floor skip it.

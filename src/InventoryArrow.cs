@@ -16,6 +16,9 @@ namespace LostInBardo {
         private Image _image;
 
         private bool _mouseOver;
+
+        public bool MouseOver { get { return _mouseOver; } }
+
         private void Awake() {
             _image = GetComponent<Image>();
         }

@@ -49,6 +49,7 @@ namespace LostInBardo {
 		private int _offset;
 
 		public bool OverInventoryCell { get { return _inventory.Any(cell => cell.CurrentlyOver); } }
+		public bool OverArrow { get { return _arrows.GetComponentsInChildren<InventoryArrow>().Any(arrow => arrow.MouseOver); } }
 		private int _offsetEnd { get { return _offset + _visibleCellsCount; } }
 		private int Offset { get { return _offset; } set { ChangeOffset(value); } }
 		private DateTime _lastScrollTime;

@@ -71,7 +71,7 @@ namespace LostInBardo
         /// </summary>
         private void OnPepperedWheatScenarioFinished()
         {
-            ItemDescriptionOverrideTag = ItemDescriptionTag;
+            ItemDescriptionOverrideTag = null;
 
             if (_egg != null)
             {

@@ -26,7 +26,7 @@ namespace LostInBardo
             {
                 if (!string.IsNullOrEmpty(_audioClipName))
                 {
-					SoundDispatcher.Instance.PlaySound(_audioClipName, _customAudioSource != null);
+					SoundDispatcher.Instance.PlaySound(_audioClipName, false, _customAudioSource);
                 }
                 gameObject.GetComponent<Rigidbody2D>().velocity = (_shakePower / 100) * mousePosVector;
             }

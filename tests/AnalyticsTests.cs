@@ -16,7 +16,7 @@ namespace GameTests
         /// <summary>
         /// A timer's value from the game's AnalyticsHelper, which is internal to the game.
         /// </summary>
-        private static float Timer(string method, string name)
+        internal static float Timer(string method, string name)
         {
             var type = typeof(AnalyticsSender).Assembly.GetType("LostInBardo.AnalyticsHelper");
             var helper = type.GetProperty("Instance").GetValue(null);

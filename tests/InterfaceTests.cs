@@ -21,6 +21,14 @@ namespace GameTests
             UnityHost.Frame();
         }
 
+        /// <summary>
+        /// A click on the shown button of that name, as the event system sends it.
+        /// </summary>
+        private static void Press(string name)
+        {
+            Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(button => button.name == name).onClick.Invoke();
+        }
+
         private static Vector2 PlayerPosition()
         {
             return PlayerController.Instance.transform.position;
@@ -46,11 +54,11 @@ namespace GameTests
         {
             TestGame.Start();
 
-            UnityHost.Click(new Vector2(-8, 0));
-            AssertNear(new Vector2(-8, 0), PlayerController.Instance.TargetPos);
+            UnityHost.Click(new Vector2(-8, 3));
+            AssertNear(new Vector2(-8, 3), PlayerController.Instance.TargetPos);
             UnityHost.Seconds(2);
 
-            AssertNear(new Vector2(-8, 0), PlayerPosition());
+            AssertNear(new Vector2(-8, 3), PlayerPosition());
         }
 
         [Fact]
@@ -95,21 +103,21 @@ namespace GameTests
             TextBubbleManager.Instance.ShowMainCharacterPhrase("Hello there");
             UnityHost.Frame();
 
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             Assert.Empty(Object.FindObjectsOfType<TextBubble>());
             UnityHost.Seconds(1);
             AssertNear(new Vector2(-8, -8), PlayerPosition());
 
             var key = new object();
             InterfaceManager.Instance.AddEventInProgress(key);
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             UnityHost.Seconds(1);
             AssertNear(new Vector2(-8, -8), PlayerPosition());
 
             InterfaceManager.Instance.RemoveEventInProgress(key);
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             UnityHost.Seconds(2);
-            AssertNear(new Vector2(-8, 0), PlayerPosition());
+            AssertNear(new Vector2(-8, 3), PlayerPosition());
         }
 
         [Fact]
@@ -137,12 +145,9 @@ namespace GameTests
             AssertNear(new Vector2(-8, -8), PlayerPosition());
 
             // A stack that keeps the rest sends the result to a free cell; on another page, that page is shown.
-            foreach (var id in new[] { "Wheat", "Salt", "Pepper" })
-            {
-                AddPrototype<ItemInteractive>(id);
-            }
+            AddPrototype<ItemInteractive>("Wheat");
             Cell(2).RemoveItem();
-            foreach (var id in new[] { "Bread", "Egg", "Wheat", "Salt", "Pepper" })
+            foreach (var id in new[] { "Bread", "Egg", "Wheat" })
             {
                 InventoryData.Instance.PutItemToInventory(id);
             }
@@ -150,8 +155,8 @@ namespace GameTests
             InterfaceManager.Instance.AddItemInHand(Prototype("Knife"));
             ClickCell(1);
             Assert.Equal(1, Cell(1).Count);
-            Assert.Equal("Sandwich", Cell(6).ItemId);
-            Assert.True(Cell(6).gameObject.activeInHierarchy);
+            Assert.Equal("Sandwich", Cell(4).ItemId);
+            Assert.True(Cell(4).gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -178,7 +183,7 @@ namespace GameTests
             Assert.True(InterfaceManager.Instance.MainMenu);
             Assert.Equal(0f, Time.timeScale);
             // Clicks on the floor do nothing under the menu.
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             UnityHost.Seconds(1);
             AssertNear(new Vector2(-8, -8), PlayerPosition());
 
@@ -254,9 +259,8 @@ namespace GameTests
             PlayerController.Instance.ChangeOutfit("Apron");
 
             Key(KeyCode.Escape);
-            var menu = Object.FindObjectOfType<MainMenuView>();
-            menu.OnSave();
-            UnityHost.Get<SaveLoadView>(menu, "SaveView").SaveSystemActon(1);
+            Press("Save");
+            Press("Slot1");
             UnityHost.Seconds(1);
             Assert.False(InterfaceManager.Instance.EventInProgress);
             Key(KeyCode.Escape);
@@ -269,8 +273,8 @@ namespace GameTests
             Assert.Equal(Scenes.MainScene, SceneManager.GetActiveScene().name);
 
             Key(KeyCode.Escape);
-            menu.OnLoad();
-            UnityHost.Get<SaveLoadView>(menu, "LoadView").SaveSystemActon(1);
+            Press("Load");
+            Press("Slot1");
             UnityHost.Seconds(3);
 
             Assert.False(InterfaceManager.Instance.MainMenu);
@@ -294,12 +298,12 @@ namespace GameTests
             second.AddComponent<ItemBookPage>();
             second.SetActive(false);
             UnityHost.Set(book.AddComponent<ItemBookController>(), "_pages", new[] { first, second });
-            var go = ScenarioTests.Inactive("Recipes", -8, 0);
+            var go = ScenarioTests.Inactive("Recipes", -8, 3);
             go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
             UnityHost.Set(go.AddComponent<ItemBook>(), "Book", book);
             go.SetActive(true);
 
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             var controller = Object.FindObjectOfType<ItemBookController>();
             Assert.NotNull(controller);
             Assert.True(InterfaceManager.Instance.IsBusy);
@@ -317,12 +321,12 @@ namespace GameTests
         public void AnItemPosterShowsItsPosterAndEscapeClosesIt()
         {
             TestGame.Start();
-            var go = ScenarioTests.Inactive("Notice", -8, 0);
+            var go = ScenarioTests.Inactive("Notice", -8, 3);
             go.AddComponent<BoxCollider2D>().size = new Vector2(1, 1);
             UnityHost.Set(go.AddComponent<ItemPoster>(), "Poster", UnityHost.CreatePrefab("NoticePoster"));
             go.SetActive(true);
 
-            UnityHost.Click(new Vector2(-8, 0));
+            UnityHost.Click(new Vector2(-8, 3));
             Assert.True(InterfaceManager.Instance.AnyPostersVisible);
             Assert.NotNull(GameObject.Find("NoticePoster(Clone)"));
 

@@ -80,29 +80,31 @@ namespace GameTests
         }
 
         [Fact]
-        public void FillingTheLastCellAddsAPageAndTheArrows()
+        public void FillingTheLastCellAddsAPageAndTheArrowsTurnIt()
         {
             TestGame.Start();
-            AddPrototype<ItemInteractive>("Wheat");
-            AddPrototype<ItemInteractive>("Salt");
             var arrows = UnityHost.Get<GameObject>(InventoryData.Instance, "_arrows");
 
-            foreach (var id in new[] { "Bread", "Knife", "Egg", "Sandwich" })
-            {
-                InventoryData.Instance.PutItemToInventory(id);
-            }
-            Assert.Equal(5, InventoryData.Instance.GetInventoryContents().Count());
+            InventoryData.Instance.PutItemToInventory("Bread");
+            InventoryData.Instance.PutItemToInventory("Knife");
+            Assert.Equal(3, InventoryData.Instance.GetInventoryContents().Count());
             Assert.False(arrows.activeSelf);
 
-            InventoryData.Instance.PutItemToInventory("Wheat");
-            Assert.Equal(10, InventoryData.Instance.GetInventoryContents().Count());
+            InventoryData.Instance.PutItemToInventory("Egg");
+            Assert.Equal(6, InventoryData.Instance.GetInventoryContents().Count());
             Assert.True(arrows.activeSelf);
 
             // The next item goes to the new page, which is shown.
-            InventoryData.Instance.PutItemToInventory("Salt");
-            Assert.Equal("Salt", Cell(6).ItemId);
-            Assert.True(Cell(6).gameObject.activeInHierarchy);
+            InventoryData.Instance.PutItemToInventory("Sandwich");
+            Assert.Equal("Sandwich", Cell(4).ItemId);
+            Assert.True(Cell(4).gameObject.activeInHierarchy);
             Assert.False(Cell(1).gameObject.activeInHierarchy);
+
+            // A click on an arrow turns the page only: the player does not walk to the point under it.
+            var target = PlayerController.Instance.TargetPos;
+            UnityHost.Click(arrows.transform.Find("Left").position);
+            Assert.True(Cell(1).gameObject.activeInHierarchy);
+            Assert.Equal(target, PlayerController.Instance.TargetPos);
         }
 
         [Fact]
@@ -180,9 +182,9 @@ namespace GameTests
             InventoryData.Instance.PutItemToInventory("Bread");
             InventoryData.Instance.PutItemToInventory("Knife");
             UnityHost.Seconds(1);
-            // The knife moves from cell 2 to cell 4 through the hand.
+            // The knife moves from cell 2 to cell 3 through the hand.
             ClickCell(2);
-            ClickCell(4);
+            ClickCell(3);
             Assert.Null(InterfaceManager.Instance.CurrentlyDragged);
 
             SaveSystem.Instance.Save(true);
@@ -190,7 +192,7 @@ namespace GameTests
             var saved = SaveSystem.Instance.Autosave.Inventory.Where(data => data.Item != null).ToList();
             Assert.Equal(2, saved.Count);
             Assert.Contains(saved, data => data.Cell == 0 && data.Item == "Bread" && data.Count == 2);
-            Assert.Contains(saved, data => data.Cell == 3 && data.Item == "Knife" && data.Count == 1);
+            Assert.Contains(saved, data => data.Cell == 2 && data.Item == "Knife" && data.Count == 1);
 
             // A restart on the same PlayerPrefs.
             TestGame.Restart();
@@ -198,8 +200,8 @@ namespace GameTests
             Assert.Equal("Bread", Cell(1).ItemId);
             Assert.Equal(2, Cell(1).Count);
             Assert.Null(Cell(2).Item);
-            Assert.Equal("Knife", Cell(4).ItemId);
-            Assert.Equal(1, Cell(4).Count);
+            Assert.Equal("Knife", Cell(3).ItemId);
+            Assert.Equal(1, Cell(3).Count);
         }
     }
 }

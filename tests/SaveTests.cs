@@ -179,12 +179,15 @@ namespace GameTests
             ScenarioTests.Scenario(step).Execute();
             UnityHost.Frame();
             Assert.Equal(3, StateItemVariables.Instance.GetValue("BreadCut"));
+            UnityHost.Seconds(5);
             SaveAndWait(null);
 
             // A restart: the same PlayerPrefs, a fresh engine; the entry point loads the autosave.
             TestGame.Restart();
 
             Assert.Equal(3, StateItemVariables.Instance.GetValue("BreadCut"));
+            // The analytics timers load back too, on the object named as their save entry.
+            Assert.True(AnalyticsTests.Timer("GetTimerValue", AnalyticsSettings.TotalTimerName) > 6f);
         }
 
         [Fact]

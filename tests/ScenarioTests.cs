@@ -201,11 +201,15 @@ namespace GameTests
             go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             var animator = go.AddComponent<Animator>();
             go.AddComponent<BoxWithStrings>();
+            InventoryTests.Say(go, "DragonDescription", "DragonDescription");
             var kurito = go.AddComponent<KuritoNPC>();
             var walk = Step<ShiftEvent>("Kurito", 0f, 1f);
             UnityHost.Set(walk, "_shift", new Vector2(0f, 1f));
             UnityHost.Set(kurito, "Wheat", wheat);
             UnityHost.Set(kurito, "ScenarioPlaceWheat", Scenario(walk));
+            var pepperedWheat = Item("PepperedWheat", 2f, -20f);
+            UnityHost.Set(kurito, "PepperedWheat", pepperedWheat);
+            UnityHost.Set(kurito, "ScenarioPlacePepperedWheat", Scenario(Step<ShiftEvent>("Kurito", 0f, 1f)));
             UnityHost.Set(kurito, "EggPrefab", eggPrefab);
             UnityHost.Set(kurito, "EggLocator", locator.transform);
             go.SetActive(true);
@@ -225,6 +229,13 @@ namespace GameTests
             Assert.True(animator.GetBool("EggPlanted"));
             Assert.False(InterfaceManager.Instance.EventInProgress);
             Assert.Contains(UnityEngine.Analytics.Analytics.Events, e => e.Name == "kurito_egg");
+
+            // The peppered wheat makes a dragon of the hen until its scenario ends.
+            InterfaceManager.Instance.AddItemInHand(pepperedWheat);
+            UnityHost.Click(new Vector2(3f, -7f));
+            Assert.Equal("DragonDescription", kurito.ItemDescriptionTag);
+            UnityHost.Seconds(1f);
+            Assert.Null(kurito.ItemDescriptionOverrideTag);
         }
 
         [Fact]

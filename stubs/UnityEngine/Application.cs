@@ -28,6 +28,12 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1920; } }
 		public static int height { get { return 1080; } }
-		public static bool fullScreen { get; set; } = true;
+
+		/// <summary>Kept in PlayerPrefs, as Unity keeps the player's full-screen choice, so it survives a restart.</summary>
+		public static bool fullScreen
+		{
+			get { return PlayerPrefs.GetFloat("Screenmanager Fullscreen mode", 1f) != 0f; }
+			set { PlayerPrefs.SetFloat("Screenmanager Fullscreen mode", value ? 1f : 0f); }
+		}
 	}
 }

@@ -1,9 +1,23 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent<T0> and UnityAction<T0>, listeners called in the order added.
+// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent, UnityEvent<T0> and their UnityActions, listeners called in the order added.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
+	public delegate void UnityAction();
+
 	public delegate void UnityAction<T0>(T0 arg0);
+
+	public class UnityEvent
+	{
+		private readonly List<UnityAction> _listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) { _listeners.Add(call); }
+
+		public void Invoke()
+		{
+			foreach (var listener in _listeners.ToArray()) listener();
+		}
+	}
 
 	public class UnityEvent<T0>
 	{

@@ -98,9 +98,14 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
+			return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
 			var list = new List<T>();
 			CollectInChildren(list, includeInactive);
-			return list.FirstOrDefault();
+			return list.ToArray();
 		}
 
 		void CollectInChildren<T>(List<T> list, bool includeInactive)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.CanvasGroup): UI components as plain holders of what scripts set (nothing is drawn); value changes call the onValueChanged listeners.
+// Stand-in for the Unity engine (UnityEngine.UI and UnityEngine.CanvasGroup): UI components as plain holders of what scripts set (nothing is drawn); value changes call the onValueChanged listeners; a host's press calls onClick.
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -51,6 +51,7 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
+		public UnityEvent onClick { get; set; } = new UnityEvent();
 	}
 
 	public class Slider : Selectable
