@@ -83,15 +83,16 @@ namespace LostInBardo {
 
 		public override void OnLoad(SaveValues values) {
 			foreach(var timer in _timers) {
-				// Timers fall back to their start defaults first; TryGetValue then overwrites only
-				// the keys present in the save.
+				// Timers fall back to their start defaults first; only the keys present in the save
+				// overwrite them.
 				timer.Active = _settings.IsTimerActiveOnStart(timer.Name);
 
 				timer.Time = 0;
 
 				if(timer.LocationTimer) { continue; }
 
-				values.Bools.TryGetValue(timer.Name + ".Active", out timer.Active);
+				bool active;
+				if(values.Bools.TryGetValue(timer.Name + ".Active", out active)) { timer.Active = active; }
 
 				values.Floats.TryGetValue(timer.Name + ".Time", out timer.Time);
 			}

@@ -147,6 +147,7 @@ namespace LostInBardo
         private void Awake()
         {
             _smokePS = Smoke.GetComponent<ParticleSystem>();
+            _currentSoupColor = _defaultSoupColor;
 
             _stringsBox = GetComponent<BoxWithStrings>();
         }
@@ -389,7 +390,7 @@ namespace LostInBardo
             }
 
             // Item tints fade back to the default afterwards; recipe tints stay.
-            _colorizeCoroutine = StartCoroutine(ColorizeSoupFromItem(_defaultSoupColor, soupColorFromItem, timeOfColorizing, receipt == null));
+            _colorizeCoroutine = StartCoroutine(ColorizeSoupFromItem(_currentSoupColor, soupColorFromItem, timeOfColorizing, receipt == null));
         }
 
         private void Update()
@@ -456,12 +457,12 @@ namespace LostInBardo
         /// </summary>
         private IEnumerator ColorizeSoupFromItem(Color fromColor, Color toColor, float time, bool reverse)
         {
-            yield return StartCoroutine(ColorizeSoupToColor(fromColor, toColor, time));
+            yield return ColorizeSoupToColor(fromColor, toColor, time);
             yield return new WaitForSeconds(0.5f);
 
             if (reverse)
             {
-                yield return StartCoroutine(ColorizeSoupToColor(toColor, _defaultSoupColor, time));
+                yield return ColorizeSoupToColor(toColor, _defaultSoupColor, time);
             }
 
             _colorizeCoroutine = null;
@@ -540,9 +541,8 @@ namespace LostInBardo
             }
 
             SetCookedReceipt(cookedReceipt);
-            // Only the fade is started; the handle is not stored, so a later fade cannot stop this
-            // one.
-            StartCoroutine(ColorizeSoupFromItem(_defaultSoupColor, cookedReceipt.SoupColor, timeOfColorizing, false));
+            // The handle is stored, so a later fade stops this one.
+            _colorizeCoroutine = StartCoroutine(ColorizeSoupFromItem(_defaultSoupColor, cookedReceipt.SoupColor, timeOfColorizing, false));
         }
 
         public void OnBeforeSerialize()

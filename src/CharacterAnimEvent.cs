@@ -68,7 +68,7 @@ namespace LostInBardo {
                 // Moves the root to where the animated child ended up and zeroes the child. The
                 // order matters: the child's position is read before it is reset.
                 PlayerController.Instance.transform.position = PlayerController.Instance.Animator.transform.position;
-                PlayerController.Instance.Animator.transform.position = Vector3.zero;
+                PlayerController.Instance.Animator.transform.localPosition = Vector3.zero;
             }
 
             if(!string.IsNullOrEmpty(_triggerOnStop)) {

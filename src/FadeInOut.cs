@@ -91,6 +91,7 @@ namespace LostInBardo
 
 			public void OnFadeOutComplete()
 			{
+				_source.volume = _originalVolume;
 				_source.mute = true;
 			}
 		}

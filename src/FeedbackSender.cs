@@ -69,9 +69,8 @@ namespace LostInBardo
             sb.Append("[");
 
             VersionInfo buildInfo = VersionInfo.Load();
-            // Built before the null check, so a null build info throws here rather than being
-            // skipped.
-            StringBuilder build = new StringBuilder()
+            // Without build info the build stays empty and is left out of the summary.
+            StringBuilder build = buildInfo == null ? new StringBuilder() : new StringBuilder()
                 .Append(buildInfo.Major)
                 .Append('.')
                 .Append(buildInfo.Minor)
@@ -128,9 +127,11 @@ namespace LostInBardo
             form.AddField("os", System.Environment.OSVersion.ToString());
             form.AddField("build", build.ToString());
 
-            WWW www = new WWW(_url, form);
             // The confirmation shows once the request finishes, whether or not it succeeded.
-            yield return www;
+            using (WWW www = new WWW(_url, form))
+            {
+                yield return www;
+            }
 
             _confirmation.SetActive(true);
         }

@@ -324,13 +324,14 @@ namespace LostInBardo {
 		}
 
 		/// <summary>
-		/// The first page is never removed. Removing shifts later pages down, so cells are
-		/// renumbered and group indices above i are decremented. The view steps back one page, and
-		/// ChangeOffset wraps that to the last page if it goes below zero.
+		/// The last page left is never removed. Removing shifts later pages down, so cells are
+		/// renumbered, group indices above i are decremented and the page now at i is checked next.
+		/// The view steps back one page, and ChangeOffset wraps that to the last page if it goes
+		/// below zero.
 		/// </summary>
 		public void RemoveEmptyGroups() {
 			if (_cellGroups.Count <= 1) return;
-			for (int i = 0; i < _cellGroups.Count; i++) {
+			for (int i = 0; i < _cellGroups.Count && _cellGroups.Count > 1; i++) {
 				var cellsInGroup = _inventory.Where(inventoryCell => inventoryCell.CellGroup == i).ToList();
 				var empty = cellsInGroup.Aggregate(true, (current, inventoryCell) => current && inventoryCell.Item == null);
 				if (empty) {
@@ -345,6 +346,7 @@ namespace LostInBardo {
 					}
 					ChangeOffset(_offset - _visibleCellsCount);
 					Destroy(group.gameObject);
+					i--;
 				}
 			}
 			_arrows.SetActive(_cellGroups.Count > 1);

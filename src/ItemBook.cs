@@ -35,7 +35,7 @@ namespace LostInBardo
         {
             if (!Item_Interactive_Take)
             {
-                ShowBook();
+                ShowBook(inHandItem);
             }
             else
             {

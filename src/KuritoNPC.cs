@@ -103,7 +103,7 @@ namespace LostInBardo
                     // consumed even if PlantEgg never runs.
                     InterfaceManager.Instance.RemoveItemFromHand(false);
 
-                    ScenarioPlaceWheat.Execute(PlantEgg);
+                    ScenarioPlaceWheat.Execute(() => PlantEgg(false));
                 }
                 else
                 {
@@ -171,9 +171,9 @@ namespace LostInBardo
         }
         /// <summary>
         /// Also called from OnLoad, so it must not depend on the wheat having been removed from the
-        /// hand.
+        /// hand; a loaded egg is not reported to analytics again.
         /// </summary>
-        private void PlantEgg()
+        private void PlantEgg(bool loaded)
         {
             WaitingForWheats = false;
             // The egg is parented to EggLocator so it follows the locator.
@@ -185,9 +185,12 @@ namespace LostInBardo
             _animator.SetBool("EggPlanted", true);
             ExamineStringBox = _withEggStringBox;
 
-            AnalyticsSender.Instance.SendEvent("kurito_egg", new Dictionary<string, object>
-            { {"time_from_beginning", AnalyticsHelper.Instance.GetTimerValue("Total") },}
-            );
+            if (!loaded)
+            {
+                AnalyticsSender.Instance.SendEvent("kurito_egg", new Dictionary<string, object>
+                { {"time_from_beginning", AnalyticsHelper.Instance.GetTimerValue("Total") },}
+                );
+            }
         }
 
         void Awake()
@@ -225,7 +228,7 @@ namespace LostInBardo
 			var egg = values.Bools["egg"];
 			if (egg)
 			{
-				PlantEgg();
+				PlantEgg(true);
 			}
 		}
     } 

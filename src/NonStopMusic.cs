@@ -100,7 +100,7 @@ namespace LostInBardo {
 			}
 		}
 
-		void Start() {
+		void Awake() {
 			_chapters[0] = Chapter1;
 
 			_chapters[1] = Chapter2;

@@ -63,7 +63,7 @@ namespace LostInBardo {
 		}
 
 		void ChangePan() {
-			_pan = sound.transform.position.x - PlayerController.Instance.transform.position.x;
+			if(PlayerController.Instance != null) { _pan = sound.transform.position.x - PlayerController.Instance.transform.position.x; }
 
 			// A horizontal offset of 20 units gives full pan. A source to the right of the player
 			// gives a positive value and pans right.

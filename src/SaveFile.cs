@@ -43,7 +43,7 @@ namespace LostInBardo {
 
         /// <summary>
         /// Copy constructor. The defaults set first are overwritten below, so the result depends
-        /// only on the source. OutfitAnimator is not copied and stays empty.
+        /// only on the source.
         /// </summary>
         public SaveFile(SaveFile saveFile) {
             Scenes = new Dictionary<string, List<SaveValues>>();
@@ -65,6 +65,7 @@ namespace LostInBardo {
             LastPosition = saveFile.LastPosition;
             LastScale = saveFile.LastScale;
             PlayerAnimatorStateHash = saveFile.PlayerAnimatorStateHash;
+            OutfitAnimator = saveFile.OutfitAnimator;
 
             // Each scene list is rebuilt with new SaveValues objects, so editing an object's
             // values in the copy leaves the source untouched.
@@ -223,14 +224,12 @@ namespace LostInBardo {
         public Quaternion Rotation;
         public Vector3 Scale;
 
-        /// <summary>
-        /// Scale is not copied, so a copy has Vector3.zero scale.
-        /// </summary>
         public SaveValues(SaveValues saveValues) : base(saveValues) {
             Name = saveValues.Name;
             Enabled = saveValues.Enabled;
             Position = saveValues.Position;
             Rotation = saveValues.Rotation;
+            Scale = saveValues.Scale;
         }
 
         public SaveValues(string name) {

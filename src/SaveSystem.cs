@@ -48,6 +48,7 @@ namespace LostInBardo {
 		private const string VersionKey = "version";
 
 		private readonly Dictionary<string, SaveFile> _saveList = new Dictionary<string, SaveFile>();
+		private readonly Dictionary<string, Coroutine> _writes = new Dictionary<string, Coroutine>();
 		private DateTime _newGameDate;
 		private SaveFile _currentSave;
 		private VersionInfo _versionInfo;
@@ -195,10 +196,14 @@ namespace LostInBardo {
 			_currentSave = sceneToSave;
 
 			if (writeSaveFile) {
-				// A newer save cancels any write still in progress, so only the latest state
-				// reaches PlayerPrefs.
-				StopAllCoroutines();
-				StartCoroutine(SerializeAndWrite(saveName, sceneToSave, callback));
+				// A newer save of the same slot cancels its write still in progress, so only the
+				// latest state reaches PlayerPrefs; writes of other slots go on. The write works on
+				// a copy, so later saves can change this one while it is paused.
+				Coroutine write;
+				if (_writes.TryGetValue(saveName, out write)) {
+					StopCoroutine(write);
+				}
+				_writes[saveName] = StartCoroutine(SerializeAndWrite(saveName, new SaveFile(sceneToSave), callback));
 			}
 			else if (callback != null) {
 				callback();
@@ -388,8 +393,8 @@ namespace LostInBardo {
 			for (int i = 0; i < saveData.Scenes.Count; i++) {
 				JsonObject sceneData = new JsonObject();
 				JsonArray sceneItemsData = new JsonArray();
-				// ElementAt walks the dictionary again on every pass, so the dictionary must not
-				// change while this coroutine is paused at a yield.
+				// ElementAt walks the dictionary again on every pass; Save hands in a copy, so it
+				// does not change while this coroutine is paused at a yield.
 				KeyValuePair<string, List<SaveValues>> sceneDataRaw = saveData.Scenes.ElementAt(i);
 				sceneData[SceneNameKey] = sceneDataRaw.Key;
 				foreach (SaveValues sceneItem in sceneDataRaw.Value) {

@@ -122,7 +122,7 @@ namespace LostInBardo
         {
             if (Actor.IsNull || _instant) return;
 
-            Actor.GameObject.transform.position = _to;
+            SetPosition(_to, Vector2.zero);
         }
     }
 }

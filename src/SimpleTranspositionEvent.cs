@@ -59,7 +59,7 @@ namespace LostInBardo
             _start = startTime;
 
             // check if the positions exist
-            if (_posTo.GameObject.transform == null || (!_useCurrentPosition && _posFrom.GameObject.transform == null))
+            if (_posTo.GameObject == null || (!_useCurrentPosition && _posFrom.GameObject == null))
             {
                 return;
             }

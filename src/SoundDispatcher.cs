@@ -115,7 +115,7 @@ namespace LostInBardo
                 else
                 {
                     // A source supplied by the caller is scaled by SoundsVolume only while the
-                    // clip lasts, then gets its original volume back.
+                    // clip lasts, or while a loop plays, then gets its original volume back.
                     var prepVolume = source.volume;
                     source.volume = prepVolume * SoundsVolume;
                     source.clip = clip;
@@ -141,6 +141,10 @@ namespace LostInBardo
         private IEnumerator ResetSourceVolume(float time, AudioSource source, float volume)
         {
             yield return new WaitForSeconds(time);
+            while (source.loop && source.isPlaying)
+            {
+                yield return null;
+            }
             source.volume = volume;
         }
 

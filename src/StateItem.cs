@@ -85,9 +85,10 @@ namespace LostInBardo
                 values.Strings.Add(VarsKey, string.Empty);
             }
 
-            // RemoveEmptyEntries can shift the pairs out of step if a value is empty.
+            // Empty values are kept, so the values stay in step with the names; with no names
+            // there are no values.
             var names = values.Strings[VarNamesKey].Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
-            var vars = values.Strings[VarsKey].Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            var vars = names.Length == 0 ? new string[0] : values.Strings[VarsKey].Split(',');
             for (int i = 0; i < names.Length; i++)
             {
                 if (names[i] == key)

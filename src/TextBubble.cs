@@ -63,7 +63,7 @@ namespace LostInBardo
 		private void Awake()
 		{
 			// Falls back to the CanvasGroup on this object when none is assigned.
-			_canvasGroup = _canvasGroup ?? GetComponent<CanvasGroup>();
+			_canvasGroup = _canvasGroup ? _canvasGroup : GetComponent<CanvasGroup>();
 			_alphaInForeground = _canvasGroup.alpha;
 		}
 	}

@@ -69,6 +69,11 @@ namespace LostInBardo
             {
                 ToggleObject(toggledObject.GameObject);
             }
+
+            foreach (var toggledObject in _toggledObjects.Where(toggledObject => toggledObject != Actor.GameObject))
+            {
+                ToggleObject(toggledObject);
+            }
         }
 
         private void ToggleObject(GameObject obj)

@@ -156,9 +156,14 @@ namespace GameTests
 
             UnityHost.Seconds(1f);
             Assert.Equal(1f, fade.Alpha);
-            Assert.Equal(0f, music.volume);
             Assert.True(music.mute);
             Assert.Equal(1, called);
+
+            // The fade in brings the source back to the volume it had before the fade out.
+            fade.Fade(FadeInOut.FadeDirection.In, 1f);
+            UnityHost.Seconds(1.5f);
+            Assert.False(music.mute);
+            Assert.Equal(0.5f, music.volume);
         }
 
         [Fact]

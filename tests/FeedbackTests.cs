@@ -62,11 +62,18 @@ namespace GameTests
             });
         }
 
-        [Fact]
-        public async Task SendEmailPostsTheFormAndShowsTheConfirmation()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task SendEmailPostsTheFormAndShowsTheConfirmation(bool versionKnown)
         {
             TestGame.Reset();
             Localisation.InitWithLocale(Locale.En);
+            if (!versionKnown)
+            {
+                // A build without its version resource.
+                UnityHost.ResourcesPath = Directory.CreateTempSubdirectory().FullName;
+            }
             string url;
             using (var listener = Listen(out url))
             {
@@ -90,8 +97,8 @@ namespace GameTests
                 Assert.Equal("POST /newfeedback", lines[0]);
                 var fields = HttpUtility.ParseQueryString(lines[1]);
                 Assert.Equal("The soup is too salty", fields["feedback"]);
-                Assert.Equal("1.0.1 2026-12-13", fields["build"]);
-                Assert.StartsWith("[Build:1.0.1 2026-12-13 OS:", fields["system"]);
+                Assert.Equal(versionKnown ? "1.0.1 2026-12-13" : "", fields["build"]);
+                Assert.StartsWith(versionKnown ? "[Build:1.0.1 2026-12-13 OS:" : "[ OS:", fields["system"]);
                 Assert.Contains("GameLng:En", fields["system"]);
                 Assert.Contains("Resolution:" + Screen.width + "x" + Screen.height, fields["system"]);
                 Assert.Equal("En", fields["gamelng"]);

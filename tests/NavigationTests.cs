@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using LostInBardo;
+using PolyNav2D;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -87,6 +88,32 @@ namespace GameTests
             Assert.False(player.TargetReached);
             Assert.False(player.Animator.GetBool("walking"));
             Assert.Equal(new Vector3(-9f, 3f, 1f), player.transform.position);
+        }
+
+        static Polygon Box(float left, float bottom, float right, float top)
+        {
+            return new Polygon(new[] { new Vector2(left, bottom), new Vector2(right, bottom), new Vector2(right, top), new Vector2(left, top) });
+        }
+
+        [Fact]
+        public void PathIsTheShortestWhenAQueuedCornerIsReachedMoreCheaply()
+        {
+            UnityHost.Reset();
+            var map = new GameObject("Map").AddComponent<PolyNav2D.PolyNav2D>();
+            // On this map a corner already queued for the search is later reached by a shorter
+            // way; the search must then take it before the goal.
+            map.SetCustomMap(new PolyMap(Box(-10f, -10f, 10f, 10f),
+                new[] { Box(-1.4f, -0.8f, 0.9f, 2f), Box(-1.3f, 5.2f, 0.3f, 6.5f), Box(1.6f, 2.9f, 2.8f, 4.7f) }));
+            Vector2[] path = null;
+
+            map.FindPath(new Vector2(-2.5f, 8f), new Vector2(4.8f, 0.8f), found => path = found);
+
+            var length = 0f;
+            for (int i = 1; i < path.Length; i++)
+            {
+                length += (path[i] - path[i - 1]).magnitude;
+            }
+            Assert.Equal(10.6046f, length, 3);
         }
 
         [Fact]

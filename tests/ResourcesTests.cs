@@ -155,12 +155,12 @@ namespace GameTests
         }
 
         [Fact]
-        public void NonStopMusicStartsTheChaptersClipWhenItsSceneLoads()
+        public void NonStopMusicPlaysTheChaptersClipFromItsFirstSceneAndCrossfadesToTheNext()
         {
             TestGame.Reset();
             var library = Resources.Load<SoundsLibrary>("SoundsLibrary");
             NonStopMusic music = null;
-            UnityHost.RegisterScene("MusicTest_Boot", () =>
+            UnityHost.RegisterScene("MusicTest_Hall", () =>
             {
                 var go = new GameObject("Music");
                 UnityEngine.Object.DontDestroyOnLoad(go);
@@ -176,18 +176,24 @@ namespace GameTests
                 music.Chapter4 = new string[0];
             });
             UnityHost.RegisterScene("MusicTest_Kitchen", () => new GameObject("Stove"));
-            SceneManager.LoadScene("MusicTest_Boot");
-            UnityHost.Frames(2);
+            // The game starts in a scene of the first chapter, which holds the music object.
+            SceneManager.LoadScene("MusicTest_Hall");
+            UnityHost.Seconds(2);
             var source = music.GetComponent<AudioSource>();
-            Assert.False(source.isPlaying);
+            Assert.True(source.isPlaying);
+            Assert.Same(library.GetAudioClip("Kitchen_BookOpen"), source.clip);
+            Assert.Equal(0.5f, source.volume, 2);
 
             SceneManager.LoadScene("MusicTest_Kitchen");
             UnityHost.Frame();
+            Assert.Same(library.GetAudioClip("Kitchen_BookOpen"), source.clip);
+            Assert.True(source.volume < 0.5f);
 
+            // The old clip fades out before the chapter's clip starts and fades in.
+            UnityHost.Seconds(20);
             Assert.Equal("MusicTest_Kitchen", SceneManager.GetActiveScene().name);
             Assert.True(source.isPlaying);
             Assert.Same(library.GetAudioClip("PourLiquid"), source.clip);
-            UnityHost.Seconds(2);
             Assert.Equal(0.7f, source.volume, 2);
         }
     }

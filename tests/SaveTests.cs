@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LostInBardo;
 using UnityEngine;
@@ -92,6 +93,24 @@ namespace GameTests
         public void ASaveIsReadBackByANewSaveSystemWithEverythingItHolds()
         {
             TestGame.Start();
+            // Written and read where numbers are written with a comma.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+            try
+            {
+                SaveAndReadBack();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        private static void SaveAndReadBack()
+        {
+            // The autosave holds the main scene, which the slot's copy of it keeps.
+            Holder();
+            SaveSystem.Instance.Save();
             SceneManager.LoadScene(Scenes.Kitchen);
             UnityHost.Frame();
             Holder();
@@ -125,6 +144,7 @@ namespace GameTests
             var holder = read.Scenes[Scenes.Kitchen].Single(v => v.Name == "Holder");
             Assert.Equal(new Vector3(1.5f, -2f, 0f), holder.Position);
             Assert.Equal(new Vector3(2f, 0.5f, 1f), holder.Scale);
+            Assert.Equal(new Vector3(2f, 0.5f, 1f), read.Scenes[Scenes.MainScene].Single(v => v.Name == "Holder").Scale);
             Assert.Equal("a \"quote\", a back\\slash;\nand a new line é", holder.Strings["text"]);
             Assert.Equal(0.1f, holder.Floats["volume"]);
             Assert.Equal(new[] { true, false, true }, holder.BoolArrays["played"]);
@@ -147,6 +167,25 @@ namespace GameTests
             Assert.Equal(saved.OutfitAnimator, read.OutfitAnimator);
             Assert.Equal(saved.PlayerAnimatorStateHash, read.PlayerAnimatorStateHash);
             Assert.Equal(saved.Date.ToString("s"), read.Date.ToString("s"));
+        }
+
+        [Fact]
+        public void AWriteGoesOnWhileAnotherSlotIsWrittenAndTheGameSavesAgain()
+        {
+            TestGame.Start();
+            var written = new List<string>();
+            SaveSystem.Instance.Save(true, "1", () => written.Add("1"));
+            SaveSystem.Instance.Save(true, null, () => written.Add(SaveSystem.AutosaveKey));
+            UnityHost.Frame();
+            // A save that is not written, while both writes wait half-way.
+            SaveSystem.Instance.Save();
+            for (int i = 0; i < 1000 && written.Count < 2; i++)
+            {
+                UnityHost.Frame();
+            }
+
+            Assert.Equal(new[] { "1", SaveSystem.AutosaveKey }, written);
+            Assert.Equal(new[] { "1", SaveSystem.AutosaveKey }, NewSaveSystem().GetSavesList().Select(save => save.Name).OrderBy(name => name));
         }
 
         [Theory]

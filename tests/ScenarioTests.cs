@@ -247,7 +247,6 @@ namespace GameTests
             var bowl = Item("Bowl", 4f, -20f);
             var stewBowl = Item("StewBowl", 6f, -20f);
             var soupBowl = Item("SoupBowl", 8f, -20f);
-            new GameObject("BoilerFire").SetActive(false);
 
             var stew = ScriptableObject.CreateInstance<StandardReceipt>();
             stew.Ingridients = new List<ItemInteractive> { carrot, potato };
@@ -262,31 +261,8 @@ namespace GameTests
             soup.CountFrom = 1;
             soup.DescriptionString = "Soup";
             soup._actions.Add(bowl, new ItemInteractiveAction { GetIt = soupBowl, SayIt = "" });
-
-            var go = Inactive("Boiler", 0f, -15f);
-            go.AddComponent<BoxCollider2D>();
-            go.AddComponent<Rigidbody2D>();
-            Strings(go, "CantTakeIt", "CantTakeIt");
-            var boiler = go.AddComponent<Boiler>();
-            boiler.Water = Part("Water", go).gameObject;
-            boiler.Smoke = Part("Smoke", go).gameObject;
-            boiler.WaterBubbles = Part("WaterBubbles", go).gameObject;
-            boiler.Bubble_fx_1 = Part("Bubble1", go).gameObject;
-            boiler.Bubble_fx_2 = Part("Bubble2", go).gameObject;
-            boiler.Bubble_fx_3 = Part("Bubble3", go).gameObject;
-            boiler.FireBig = Part("FireBig", go);
-            boiler.Fire_Sparkles = Part("FireSparkles", go);
-            UnityHost.Set(boiler, "WaterSparkles", Part("WaterSparkles", go).gameObject);
-            UnityHost.Set(boiler, "_waterAnimator", go.AddComponent<Animator>());
-            UnityHost.Set(boiler, "_soupContainers", new[] { bowl });
-            var lightFire = Step<ToggleObjectAction>("BoilerFire", 0.5f);
-            UnityHost.Set(boiler, "FirstIngridientScenario", Scenario(lightFire));
-            boiler._compatibleItems = new List<ItemInteractive> { carrot, potato };
             // List order decides: the stew and mash come before the soup that takes any count.
-            boiler.AddReceipt(stew);
-            boiler.AddReceipt(mash);
-            boiler.AddReceipt(soup);
-            go.SetActive(true);
+            var boiler = Boiler(new[] { carrot, potato }, new[] { bowl }, stew, mash, soup);
 
             var handleObject = Inactive("BoilerHandle", 2f, -15f);
             handleObject.AddComponent<BoxCollider2D>();
@@ -318,6 +294,87 @@ namespace GameTests
             InterfaceManager.Instance.AddItemInHand(bowl);
             boiler.Interact(bowl);
             Assert.Equal(bowl, InterfaceManager.Instance.CurrentlyDragged);
+        }
+
+        [Fact]
+        public void BoilerSoupFadesOnFromItsColourAndTheLastFadeDecidesIt()
+        {
+            TestGame.Start();
+            var carrot = Item("Carrot", 0f, -20f);
+            var potato = Item("Potato", 2f, -20f);
+            var stew = ScriptableObject.CreateInstance<StandardReceipt>();
+            stew.Ingridients = new List<ItemInteractive> { carrot, potato };
+            stew.Name = "Stew";
+            stew.SoupColor = new Color(1f, 0f, 0f, 1f);
+            var soup = ScriptableObject.CreateInstance<IngredientsCountReceipt>();
+            soup.Type = ReceiptTypes.IngredientsCount;
+            soup.CountFrom = 1;
+            soup.SoupColor = new Color(0f, 1f, 0f, 1f);
+            var boiler = Boiler(new[] { carrot, potato }, new ItemInteractive[0], stew, soup);
+            var water = boiler.Water.GetComponent<SpriteRenderer>();
+
+            boiler.Interact(carrot);
+            UnityHost.Seconds(3f);
+            AssertColour(soup.SoupColor, water.color);
+
+            // A new ingredient fades on from the green soup, not from the default grey.
+            boiler.Interact(potato);
+            AssertColour(soup.SoupColor, water.color);
+            var cooked = boiler.OnSave();
+
+            // Emptying the boiler halfway through a fade ends grey: the old fade stops all of it.
+            UnityHost.Seconds(0.5f);
+            boiler.ClearBoiler();
+            UnityHost.Seconds(3f);
+            AssertColour(BoilerGrey, water.color);
+
+            // The fade of a loaded cooked soup is stopped the same way.
+            boiler.OnLoad(cooked);
+            UnityHost.Seconds(0.5f);
+            boiler.ClearBoiler();
+            UnityHost.Seconds(3f);
+            AssertColour(BoilerGrey, water.color);
+        }
+
+        private static readonly Color BoilerGrey = new Color(0.5f, 0.5f, 0.5f, 1f);
+
+        private static void AssertColour(Color expected, Color actual)
+        {
+            Assert.True(Mathf.Abs(expected.r - actual.r) + Mathf.Abs(expected.g - actual.g) + Mathf.Abs(expected.b - actual.b) < 0.05f, "expected " + expected + ", got " + actual);
+        }
+
+        /// <summary>
+        /// A grey boiler that takes the given ingredients and containers and knows the recipes in
+        /// that order; its first ingredient lights "BoilerFire" in half a second.
+        /// </summary>
+        private static Boiler Boiler(ItemInteractive[] ingredients, ItemInteractive[] containers, params BoilerReceipt[] receipts)
+        {
+            new GameObject("BoilerFire").SetActive(false);
+            var go = Inactive("Boiler", 0f, -15f);
+            go.AddComponent<BoxCollider2D>();
+            go.AddComponent<Rigidbody2D>();
+            Strings(go, "CantTakeIt", "CantTakeIt");
+            var boiler = go.AddComponent<Boiler>();
+            boiler.Water = Part("Water", go).gameObject;
+            boiler.Smoke = Part("Smoke", go).gameObject;
+            boiler.WaterBubbles = Part("WaterBubbles", go).gameObject;
+            boiler.Bubble_fx_1 = Part("Bubble1", go).gameObject;
+            boiler.Bubble_fx_2 = Part("Bubble2", go).gameObject;
+            boiler.Bubble_fx_3 = Part("Bubble3", go).gameObject;
+            boiler.FireBig = Part("FireBig", go);
+            boiler.Fire_Sparkles = Part("FireSparkles", go);
+            UnityHost.Set(boiler, "WaterSparkles", Part("WaterSparkles", go).gameObject);
+            UnityHost.Set(boiler, "_waterAnimator", go.AddComponent<Animator>());
+            UnityHost.Set(boiler, "_soupContainers", containers);
+            UnityHost.Set(boiler, "_defaultSoupColor", BoilerGrey);
+            UnityHost.Set(boiler, "FirstIngridientScenario", Scenario(Step<ToggleObjectAction>("BoilerFire", 0.5f)));
+            boiler._compatibleItems = ingredients.ToList();
+            foreach (var receipt in receipts)
+            {
+                boiler.AddReceipt(receipt);
+            }
+            go.SetActive(true);
+            return boiler;
         }
 
         [Fact]

@@ -124,5 +124,17 @@ namespace GameTests
             UnityHost.Frames(10);
             Assert.Equal(0, StateItemVariables.Instance.GetValue("Talked"));
         }
+
+        [Fact]
+        public void AVariableKeptWithAnEmptyValueCanBeChangedAgain()
+        {
+            var values = new SaveValues("Door");
+            LostInBardo.StateItem.ModifyVariable(values, "Key", "");
+            LostInBardo.StateItem.ModifyVariable(values, "Lock", "shut");
+            LostInBardo.StateItem.ModifyVariable(values, "Key", "brass");
+
+            Assert.Equal("Key,Lock", values.Strings["VarNames"]);
+            Assert.Equal("brass,shut", values.Strings["Vars"]);
+        }
     }
 }

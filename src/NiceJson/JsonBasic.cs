@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace NiceJson
 {
@@ -24,7 +25,7 @@ namespace NiceJson
 
         public override string ToString()
         {
-            return m_value.ToString();
+            return Convert.ToString(m_value, CultureInfo.InvariantCulture);
         }
 
         public override string ToJsonString()
@@ -43,7 +44,8 @@ namespace NiceJson
             {
                 return (bool)m_value ? STRING_LITERAL_TRUE : STRING_LITERAL_FALSE;
             }
-            return m_value.ToString();
+            // Numbers are written with a point whatever the system's culture.
+            return Convert.ToString(m_value, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, System.IDisposable
 	{
 		static readonly HttpClient _client = new HttpClient();
 		readonly Task _request;
@@ -36,5 +36,8 @@ namespace UnityEngine
 		}
 
 		public override bool keepWaiting { get { return !_request.IsCompleted; } }
+
+		// The request holds nothing once it has ended.
+		public void Dispose() { }
 	}
 }
