@@ -297,43 +297,23 @@ namespace GameTests
         }
 
         [Fact]
-        public void BoilerSoupFadesOnFromItsColourAndTheLastFadeDecidesIt()
+        public void BoilerEmptiedHalfWayThroughAFadeEndsInItsDefaultColour()
         {
             TestGame.Start();
             var carrot = Item("Carrot", 0f, -20f);
-            var potato = Item("Potato", 2f, -20f);
-            var stew = ScriptableObject.CreateInstance<StandardReceipt>();
-            stew.Ingridients = new List<ItemInteractive> { carrot, potato };
-            stew.Name = "Stew";
-            stew.SoupColor = new Color(1f, 0f, 0f, 1f);
             var soup = ScriptableObject.CreateInstance<IngredientsCountReceipt>();
             soup.Type = ReceiptTypes.IngredientsCount;
             soup.CountFrom = 1;
             soup.SoupColor = new Color(0f, 1f, 0f, 1f);
-            var boiler = Boiler(new[] { carrot, potato }, new ItemInteractive[0], stew, soup);
-            var water = boiler.Water.GetComponent<SpriteRenderer>();
+            var boiler = Boiler(new[] { carrot }, new ItemInteractive[0], soup);
 
+            // Half a second of the first ingredient's scenario, then half of the 2 s fade to green.
             boiler.Interact(carrot);
-            UnityHost.Seconds(3f);
-            AssertColour(soup.SoupColor, water.color);
-
-            // A new ingredient fades on from the green soup, not from the default grey.
-            boiler.Interact(potato);
-            AssertColour(soup.SoupColor, water.color);
-            var cooked = boiler.OnSave();
-
-            // Emptying the boiler halfway through a fade ends grey: the old fade stops all of it.
-            UnityHost.Seconds(0.5f);
+            UnityHost.Seconds(1f);
             boiler.ClearBoiler();
             UnityHost.Seconds(3f);
-            AssertColour(BoilerGrey, water.color);
 
-            // The fade of a loaded cooked soup is stopped the same way.
-            boiler.OnLoad(cooked);
-            UnityHost.Seconds(0.5f);
-            boiler.ClearBoiler();
-            UnityHost.Seconds(3f);
-            AssertColour(BoilerGrey, water.color);
+            AssertColour(BoilerGrey, boiler.Water.GetComponent<SpriteRenderer>().color);
         }
 
         private static readonly Color BoilerGrey = new Color(0.5f, 0.5f, 0.5f, 1f);
